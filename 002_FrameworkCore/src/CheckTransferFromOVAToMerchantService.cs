@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Framework.Core;
+using Framework.Definitions.Transform;
+using Common.Exceptions;
+using Newtonsoft.Json;
+using SOLRANEX.HostsCommunicatorEngine;
+using Common.Constants;
+using Common.Constants.UserRoleWithMessage;
+using Framework.Definitions;
+using Common.DbPropertyLayer;
+using Common.Message.IntegrationMessages.MOMOPay;
+using SOLRANEX.DBHelper;
+using Hangfire;
+using Common.Message.MoMoPayManagement;
+
+namespace Framework.Core
+{
+    public class CheckTransferFromOVAToMerchantService<T, R> : SOLRANEXOperationBase<T, R>
+        where T : Common.Message.MoMoPayManagement.ChkTransferFromOVAToMerchantReq, new()
+        where R : Common.Message.MoMoPayManagement.ChkTransferFromOVAToMerchantRes, new()
+    {
+        private static long currCommunicationLogId;
+
+        public SOLRANEX.HostsCommunicatorEngine.HostsCommunicator host { get; set; }
+        public override R ExecuteOperation(T requestParameter)
+        {
+            var response = new R();
+            CommunicationLog commLog = new CommunicationLog { RequestDateTime = DateTime.Now.ToString(), ServiceName = "CheckTransferFromOVAToMerchantService", MerchantRefId = requestParameter.MerchantRefId, TerminalNodeId = requestParameter.TerminalNodeId };
+            try
+            {
+                InternalRequest = Newtonsoft.Json.JsonConvert.SerializeObject(requestParameter);
+                
+                var callBackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.ReferenceId);
+
+                if (callBackRequest != null && callBackRequest.CallBackType == 16 && callBackRequest.CallBackStatus == 1)
+                {
+                    host = (MWServer.Instance.HostsFactory.HostsList).FirstOrDefault(x => x.HostRefId == callBackRequest.HostRefId);
+
+                    if (host != null)
+                    {
+                        var transferStatusRequest = new MOMOPayConfigurations
+                        {
+                            TransactionType = MOMOPayConstants.MOMOPayTransactionType.CheckTransferDetails,
+                            RequestReferenceId = requestParameter.ReferenceId.ToString()
+                        };
+
+                        ExternalRequest = Newtonsoft.Json.JsonConvert.SerializeObject(transferStatusRequest);
+                        var result = host.SendMessage(null, transferStatusRequest);
+                        ExternalResponse = Newtonsoft.Json.JsonConvert.SerializeObject(result);
+                        MOMOPayExternalRes hostResponse = null;
+                        GetTransferStatusRes getTransferStatusRes = null;
+                        if (result != null)
+                        {
+                            hostResponse = (MOMOPayExternalRes)result;
+                            if (hostResponse != null && !string.IsNullOrWhiteSpace(hostResponse.ResponseStr))
+                            {
+                                getTransferStatusRes = Newtonsoft.Json.JsonConvert.DeserializeObject<GetTransferStatusRes>(hostResponse.ResponseStr );
+                            }
+                        }
+
+                        MomoPayRefundTxnDetails refundTransaction = new MomoPayRefundTxnDetails
+                        {
+                            DateTime = DateTime.Now,
+                            MasterTransactionId = callBackRequest.MasterTransactionId,
+                            MerchantRefId = callBackRequest.MerchantRefId ?? 0,
+                            TerminalNodeId = callBackRequest.TerminalNodeId ?? 0,
+                            Stage = 10,
+                            TransactionAmount = callBackRequest.TransactionAmount,
+                            TransactionId = callBackRequest.TransactionId,
+                            Reason = "Check Transfer From OVA To Merchant"
+                        };
+
+                        var transInRTA = TransactionDBHelper.GetTransaction(callBackRequest.TransactionId ?? 0);
+                        if( result == null || hostResponse == null || hostResponse.ResponseStr == null || hostResponse.ResponseCode != HttpStatusCode.OK || getTransferStatusRes == null || getTransferStatusRes.status != "SUCCESSFUL" )
+                        {
+                            callBackRequest.ResponseStr = hostResponse?.ResponseStr;
+                            callBackRequest.IsProcessing = false;
+                            if (hostResponse != null && (hostResponse.ResponseCode == HttpStatusCode.InternalServerError || hostResponse.ResponseCode == HttpStatusCode.BadRequest || hostResponse.ResponseCode == HttpStatusCode.NotFound))
+                            {
+                                callBackRequest.CallBackStatus = 3;
+                                MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+                                PendingRequest now;
+                                MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.ReferenceId, out now);
+                                refundTransaction.Status = 2;
+                                MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);
+                                response.Success = SuccessEnum.Failed;
+                                InternalResponse = JsonConvert.SerializeObject(response);
+                                SaveCommunicationLogsAndExceptionLogs(commLog, out currCommunicationLogId);
+                                return response;
+                            }
+                            else
+                            {
+                                MoMoPayCallBackManager.ToReRunAgain(requestParameter.ReferenceId, MOMOPayConstants.MOMOPayTransactionType.CheckTransferDetails);
+                                
+                                callBackRequest.CallBackStatus = 1;
+                                MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+                                refundTransaction.Status = 3;
+                                MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);             
+                                response.Success = SuccessEnum.PartialSucceeded;
+                                InternalResponse = JsonConvert.SerializeObject(response);
+                                SaveCommunicationLogsAndExceptionLogs(commLog, out currCommunicationLogId);
+                                return response;
+                            }
+                        }
+                        else
+                        {
+                            callBackRequest.IsProcessing = false;
+                            callBackRequest.CallBackStatus = 2;
+                            callBackRequest.ResponseStr = hostResponse.ResponseStr;
+                            MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+
+                            var merchant = MerchantDBHelper.GetMerchant((long)callBackRequest.MerchantRefId, false);
+                            var terminal = TerminalDBHelper.GetTerminal(int.Parse(callBackRequest.TerminalNodeId.ToString())); ;
+
+                            Transaction bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, callBackRequest.TransactionAmount, transInRTA.CurrencyId ?? 0, transInRTA.URN, host);
+                            MomoPayShared.StoreAMSTransaction(merchant, terminal, bulkTransaction, callBackRequest.TransactionAmount, bulkTransaction.Amount ?? 0);
+                            BackgroundJob.Enqueue(() => MomoPayShared.SettleBulkTransaction(getTransferStatusRes, bulkTransaction));
+                            long merchantRefId = long.Parse(callBackRequest.MerchantRefId.ToString());
+                            var transferList = MomoPayTransferAfterDeliveryStatusDbHelper.solranex_GetTransferRequests(merchantRefId, null, requestParameter.ReferenceId);
+                            
+                            foreach(var transfer in transferList)
+                            {
+                                var AMSTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                                AMSTxn.IsSettled = true;
+                                AMSTransactionsDBHelper.SaveAMSTransaction(AMSTxn);
+                                AMSTransactions depositAmsTransaction = new AMSTransactions
+                                {
+                                    TxnId = AMSTxn.TxnId,
+                                    TransactionTypeId = 999,
+                                    Amount = AMSTxn.Amount * -1,
+                                    CRDRType = 0,
+                                    MDRCalcValue = 0,
+                                    ConvFees = 0,
+                                    Tips = 0,
+                                    AcqFees = 0,
+                                    NetAmount = AMSTxn.NetAmount * -1,
+                                    CreateDateTime = DateTime.Now,
+                                    UpdateDateTime = DateTime.Now,
+                                    ConsumerAmount = 0,
+
+                                    MerchantRefID = AMSTxn?.MerchantRefID,
+                                    IsSettled = true,
+                                    IsWithdrawal = true,
+                                    IsSuspect = false,
+                                    ExternalReferenceId = getTransferStatusRes?.financialTransactionId
+                                };
+
+                                long depositAmsId = AMSTransactionsDBHelper.SaveAMSTransaction(depositAmsTransaction);
+
+                                transfer.HoldReason = 1;
+                                transfer.IsSettled = true;
+                                transfer.SettlementTransactionId = bulkTransaction.ID;
+                                MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(transfer);
+
+                                var merchantReq = MomoPaySettelmentAfterDeliveryDbHelper.GetByTxnIdAndMerchantRefId(transfer.TransactionId, transfer.MerchantRefId);
+
+                                merchantReq.IsSettled = true;
+                                MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(merchantReq);
+
+                                long deliveryAmount = merchantReq.DeliveryAmount - transfer.RefundDeliveryAmount;
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferDeliveryAmount(merchantReq, (int)host.HostID, deliveryAmount));
+
+                                long logisticAmount = merchantReq.LogisticFeesAmount.GetValueOrDefault() - transfer.RefundedLogisticFees;
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, (int)host.HostID, logisticAmount));
+
+                                var merch = MerchantDBHelper.GetBankCommissionMerchant(host.BankId ?? 0);
+                                if (merch != null )
+                                {
+                                    var comMerchantAccount = MomoPayAccountDbHelper.GetMomoPayAccount(merch.MomoPayAccountId ?? 0);
+                                    if (comMerchantAccount?.AllowTransferCommissionAmount == true)
+                                    {
+                                        BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, (int)host.HostID));
+                                    }
+                                }
+                            }
+
+                            var master = MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(requestParameter.TransactionId);                            
+
+                            master.SettlementTransactionId = bulkTransaction.ID;
+                            master.HoldRequestRefId       = requestParameter.ReferenceId;
+                            MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(master);
+                            refundTransaction.Status = 1;
+                            refundTransaction.TransactionId = bulkTransaction.ID;
+
+
+
+                            MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);               
+                            response.Success = SuccessEnum.Success;
+                            var callbackList = MomoPayCallBackRequestDBHelper.GetCallBackRequestByMerchantRefId((long)merchant.MerchantRefId, null)
+                                .Where(x => x.CallBackType == 16 || x.CallBackType == 17)
+                                .Where(x => x.CallBackStatus == 1 || x.CallBackStatus == 4);
+
+                            if (callbackList == null || !callbackList.Any())
+                            {
+                                MomoPayShared.CheckMerchantBalance(merchant.MerchantRefId, terminal.NodeId, bulkTransaction.ID, merchant.BankId);
+                            }
+                        }                    
+                    }
+                }
+                InternalResponse = JsonConvert.SerializeObject(response);
+                SaveCommunicationLogsAndExceptionLogs(commLog, out currCommunicationLogId);
+                return response;
+            }
+            catch (Exception ex)
+            {
+                ListExceptionDetails.Add(new ExceptionDetails(ex));
+               
+                SaveCommunicationLogsAndExceptionLogs(commLog, out currCommunicationLogId);
+                throw ex;
+            }
+        }
+    }
+}

@@ -1,0 +1,78 @@
+using Common.Constants;
+using Common.DbPropertyLayer;
+using Common.Message.IntegrationMessages.MOMOPay;
+using Common.Message.MoMoPayManagement;
+using Framework.Manager;
+using Newtonsoft.Json;
+using SOLRANEX.DBHelper;
+using SOLRANEX.HostsCommunicatorEngine;
+using System.Web;
+
+
+namespace Framework.Core
+{
+    public class MoMoPayAuthorizeForResetPassword : GetMoMoPayResetPassword<GetMoMoPayResetPasswordReq, GetMoMoPayResetPasswordRes>
+    {
+    }
+    public class GetMoMoPayResetPassword<T, R> : SOLRANEXOperationBase<T, R>
+        where T : GetMoMoPayResetPasswordReq, new()
+        where R : GetMoMoPayResetPasswordRes, new()
+    {
+        public override R ExecuteOperation(T requestParameter)
+        {
+
+            R objRes = new R();
+            var callbackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.Id);
+            if (callbackRequest != null && callbackRequest.CallBackStatus == (int)MomoPayCallbackStatus.Sent)
+            {
+                var host = MWServer.Instance.HostsFactory.GetHost(requestParameter.HostId);
+                if (host != null)
+                {
+                    MOMOPayConfigurations momoPayConfigurations = new MOMOPayConfigurations()
+                    {
+                        TransactionType = MOMOPayConstants.MOMOPayTransactionType.APIAuthorize,
+                        MerchantLoginValue = requestParameter.MobileNumber,
+                        BcAuthRefId = requestParameter.auth_req_id
+                    };
+                    var resAuth = host.SendMessage(null, momoPayConfigurations);
+                    if (resAuth != null)
+                    {
+                        var momoPayResponse = (MOMOPayExternalRes)resAuth;
+                        if (momoPayResponse != null && momoPayResponse.ResponseCode == System.Net.HttpStatusCode.OK && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr))
+                        {
+                            var auth = JsonConvert.DeserializeObject<oAuthTokenRes>(momoPayResponse.ResponseStr);
+                            if (auth != null && !string.IsNullOrWhiteSpace(auth.access_token))
+                            {
+                                momoPayConfigurations = new MOMOPayConfigurations()
+                                {
+                                    TransactionType = MOMOPayConstants.MOMOPayTransactionType.GetPasswordResetStatus,
+                                    MerchantToken = auth.access_token
+                                };
+                                var response = host.SendMessage(null, momoPayConfigurations);
+                                if (response != null)
+                                {
+                                    momoPayResponse = (MOMOPayExternalRes)response;
+                                    if (momoPayResponse != null && momoPayResponse.ResponseCode == System.Net.HttpStatusCode.OK && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr))
+                                    {
+                                        callbackRequest.CallBackStatus = (int)MomoPayCallbackStatus.Completed;
+                                        callbackRequest.ResponseStr = momoPayResponse.ResponseStr;
+                                        MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callbackRequest);
+                                        if (!string.IsNullOrWhiteSpace(requestParameter.CallBackURL))
+                                        {
+                                            HttpContext.Current.Response.Redirect(requestParameter.CallBackURL);
+                                        }
+                                        else if (!string.IsNullOrWhiteSpace(requestParameter.FBToken))
+                                        {
+                                            PushNotificationManager.Notify(requestParameter.FBToken);
+                                        }
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            return objRes;
+        }
+    }
+}
