@@ -1,0 +1,14 @@
+namespace Common.Constants
+{
+    public static class MPGSConstants
+    {
+        public enum TransactionType
+        {
+            PAY,
+            AUTHORIZE,
+            CAPTURE,
+            REFUND,
+            VOID
+        }
+    }
+}

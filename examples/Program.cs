@@ -1,0 +1,76 @@
+// The library example: runs one job on the input given on its command line and prints the
+// result as JSON.
+//   ebs <host:port> <request hex>                         EBSCommunicator.SendMessage
+//   mvisa <host:port> <request> [<request> ...]           mVisaCommunicator.SendMessage; each ASCII
+//                                                         request gets its 2-byte length, all go in one write
+//   fdsoap <service url> <order id> <amount> <card>      FDSoapCommuincator.SendMessage
+//   pwms <GenerateQR request json>                        PWMSCommunicator.SendRequest
+//   payinterface <service> [<hmac>]                       PayInterfaceCommunicator.SendRequest
+using System;
+using System.Linq;
+using System.Text;
+using Common.Constants;
+using Common.Message.IntegrationMessages.FDSoap;
+using Common.Message.IntegrationMessages.PayInterface;
+using Common.Message.IntegrationMessages.PWMS;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using SOLRANEX.HostsCommunicatorEngine;
+using SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference;
+using SOLRANEX.Utilities;
+
+namespace SOLRANEX.Example
+{
+    public static class Program
+    {
+        private class PayInterfaceRequest : PayInterfaceIntegrationRequestBase { }
+
+        public static int Main(string[] args)
+        {
+            try
+            {
+                Console.WriteLine(JsonConvert.SerializeObject(Run(args), Formatting.Indented));
+                return 0;
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine(ex.GetType().Name + ": " + ex.Message);
+                return 1;
+            }
+        }
+
+        private static object Run(string[] args)
+        {
+            switch (args[0])
+            {
+                case "ebs":
+                    var ebs = new EBSCommunicator();
+                    SetAddress(args[1], (ip, port) => { ebs.ServerIP = ip; ebs.ServerPort = port; });
+                    ebs.ConnectionTimeout = ebs.ReadTimeout = ebs.WriteTimeout = 10000;
+                    return ebs.SendMessage(new IsoMessageReq { MessageBuffer = HexConverter.StringToByteArray(args[2]) });
+                case "mvisa":
+                    var mVisa = mVisaCommunicator.Instance;
+                    SetAddress(args[1], (ip, port) => { mVisa.ServerIP = ip; mVisa.ServerPort = port; });
+                    mVisa.ConnectionTimeout = mVisa.ReadTimeout = mVisa.WriteTimeout = 10000;
+                    var buffer = args.Skip(2).Select(Encoding.ASCII.GetBytes).SelectMany(m => new[] { (byte)(m.Length >> 8), (byte)m.Length }.Concat(m)).ToArray();
+                    return mVisa.SendMessage(new IsoMessageReq { MessageBuffer = buffer });
+                case "fdsoap":
+                    var gateway = new FDSoapCommuincator { ServerIP = args[1], ConnectionTimeout = 10000 };
+                    return gateway.SendMessage(new OrderRequestReq { Request = new IPGApiOrderRequest { OrderId = args[2], ChargeTotal = decimal.Parse(args[3]), CardNumber = args[4] } });
+                case "pwms":
+                    return PWMSCommunicator.Instance.SendRequest<PWMSGenerateQRRes>(JsonConvert.DeserializeObject<PWMSGenerateQRReq>(args[1]), PWMSCommunicatorActions.GenerateQR, CUBELang.en);
+                case "payinterface":
+                    var service = (PayInterfaceCommunicatorServices)Enum.Parse(typeof(PayInterfaceCommunicatorServices), args[1]);
+                    return PayInterfaceCommunicator.Instance.SendRequest<JObject>(new PayInterfaceRequest { hmac = args.ElementAtOrDefault(2) }, service, CUBELang.en);
+                default:
+                    throw new ArgumentException("unknown verb " + args[0]);
+            }
+        }
+
+        private static void SetAddress(string address, Action<string, int> set)
+        {
+            var parts = address.Split(':');
+            set(parts[0], int.Parse(parts[1]));
+        }
+    }
+}
