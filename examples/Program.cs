@@ -6,15 +6,22 @@
 //   fdsoap <service url> <order id> <amount> <card>      FDSoapCommuincator.SendMessage
 //   pwms <GenerateQR request json>                        PWMSCommunicator.SendRequest
 //   payinterface <service> [<hmac>]                       PayInterfaceCommunicator.SendRequest
+//   mpgs-request <ExecuteTransactionReq json> [<adapter json>]
+//                                                         MPGSMessagesAdapter.ConvertToExternalRequest; the
+//                                                         adapter json sets its flags, MerchantChannel, TransactionTerminal
+//   mpgs-response <MPGSRes json>                          MPGSMessagesAdapter.ConvertFromExternalResponse
 using System;
 using System.Linq;
 using System.Text;
 using Common.Constants;
+using Common.Message.CubeMessages;
+using Common.Message.IntegrationMessages.MPGS;
 using Common.Message.IntegrationMessages.FDSoap;
 using Common.Message.IntegrationMessages.PayInterface;
 using Common.Message.IntegrationMessages.PWMS;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using SOLRANEX.Adapters;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference;
 using SOLRANEX.Utilities;
@@ -29,7 +36,7 @@ namespace SOLRANEX.Example
         {
             try
             {
-                Console.WriteLine(JsonConvert.SerializeObject(Run(args), Formatting.Indented));
+                Console.WriteLine(JsonConvert.SerializeObject(Run(args), Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
                 return 0;
             }
             catch (Exception ex)
@@ -62,6 +69,14 @@ namespace SOLRANEX.Example
                 case "payinterface":
                     var service = (PayInterfaceCommunicatorServices)Enum.Parse(typeof(PayInterfaceCommunicatorServices), args[1]);
                     return PayInterfaceCommunicator.Instance.SendRequest<JObject>(new PayInterfaceRequest { hmac = args.ElementAtOrDefault(2) }, service, CUBELang.en);
+                case "mpgs-request":
+                    var adapter = new MPGSMessagesAdapter();
+                    if (args.Length > 2) JsonConvert.PopulateObject(args[2], adapter);
+                    return adapter.ConvertToExternalRequest(JsonConvert.DeserializeObject<ExecuteTransactionReq>(args[1]), MessageFormat.MPGS);
+                case "mpgs-response":
+                    var response = new ExecuteTransactionRes();
+                    new MPGSMessagesAdapter().ConvertFromExternalResponse(JsonConvert.DeserializeObject<MPGSRes>(args[1]), response);
+                    return response;
                 default:
                     throw new ArgumentException("unknown verb " + args[0]);
             }

@@ -15,6 +15,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Constants = Common.Constants;
 
 namespace SOLRANEX.Adapters
 {
@@ -64,6 +65,7 @@ namespace SOLRANEX.Adapters
                     EMVInfoWrapper emvWrapper = new EMVInfoPlainWrapper();
                     if (transaction.ICCardSystemRelatedData == null)
                         throw new SOLRANEXSystemException("IC Card System Related Data Is empty");
+                    emvWrapper.LoadData(transaction.ICCardSystemRelatedData);
                     transaction.CardHolderName = emvWrapper.CardHolderName;
                     transaction.ApplicationID = emvWrapper.ApplicationID;
                     transaction.ApplicationName = emvWrapper.ApplicationName;

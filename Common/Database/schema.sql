@@ -22,3 +22,29 @@ CREATE TABLE "ExceptionLog" (
     "StackTrace" text,
     "CreatedAt" timestamp NOT NULL
 );
+
+CREATE TABLE "Currency" (
+    "Id" int PRIMARY KEY,
+    "Describtion" varchar(3) NOT NULL,
+    "DecimalPlace" int NOT NULL
+);
+
+CREATE TABLE "State" (
+    "Id" serial PRIMARY KEY,
+    "Name" varchar(100) NOT NULL
+);
+
+CREATE TABLE "Country" (
+    "Id" serial PRIMARY KEY,
+    "Iso" varchar(3) NOT NULL
+);
+
+CREATE TABLE "TransactionResponse" (
+    "Code" int PRIMARY KEY,
+    "Description" varchar(200) NOT NULL
+);
+
+CREATE TABLE "InventoryTerminal" (
+    "NodeId" int PRIMARY KEY,
+    "SerialNumber" varchar(50) NOT NULL
+);

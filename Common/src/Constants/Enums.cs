@@ -3,7 +3,8 @@ namespace Common.Constants
     public enum MessageFormat
     {
         ISO = 1,
-        MWIso = 2
+        MWIso = 2,
+        MPGS = 3
     }
 
     public enum MessageType
@@ -18,6 +19,24 @@ namespace Common.Constants
         DataNationalUseISO = 47,
         DataPrivateUsageISO = 48,
         PinData = 52
+    }
+
+    public enum MsgReasonCode
+    {
+        UnattendedPINLessTerminal = 1,
+        UnattendedPINTerminal = 2,
+        ECommerce = 3,
+        InFlightMobile = 4,
+        LimitedAmountTerminal = 5,
+        NetworkTransactionFundingCredit = 6,
+        Vending = 7,
+        ContactlessTransitAggregated = 8
+    }
+
+    public enum MWActionCode
+    {
+        Approved = 0,
+        Failed = 1
     }
 
     public enum CUBELang

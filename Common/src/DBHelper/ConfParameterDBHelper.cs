@@ -1,15 +1,15 @@
-using System.Linq;
 using Common.DbPropertyLayer;
-using Dapper;
 
 namespace SOLRANEX.DBHelper
 {
     public static class ConfParameterDBHelper
     {
-        public static ConfParameter GetConfParameter(string name)
+        /// <summary>
+        /// The bank's own row of the parameter, or else the row for all banks.
+        /// </summary>
+        public static ConfParameter GetConfParameter(string name, long? bankId = null)
         {
-            using (var db = Db.Open())
-                return db.Query<ConfParameter>("SELECT * FROM \"ConfParameter\" WHERE \"Name\" = @name", new { name }).FirstOrDefault();
+            return Db.QueryFirst<ConfParameter>("SELECT * FROM \"ConfParameter\" WHERE \"Name\" = @name AND (\"BankId\" IS NULL OR \"BankId\" = @bankId) ORDER BY \"BankId\" NULLS LAST LIMIT 1", new { name, bankId });
         }
     }
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
+using System.Linq;
+using Dapper;
 using Npgsql;
 
 namespace SOLRANEX.DBHelper
@@ -27,6 +30,24 @@ namespace SOLRANEX.DBHelper
             var connection = new NpgsqlConnection(ConnectionString);
             connection.Open();
             return connection;
+        }
+
+        public static List<T> Query<T>(string sql, object parameters = null)
+        {
+            using (var db = Open())
+                return db.Query<T>(sql, parameters).ToList();
+        }
+
+        public static T QueryFirst<T>(string sql, object parameters = null)
+        {
+            using (var db = Open())
+                return db.QueryFirstOrDefault<T>(sql, parameters);
+        }
+
+        public static T Scalar<T>(string sql, object parameters = null)
+        {
+            using (var db = Open())
+                return db.ExecuteScalar<T>(sql, parameters);
         }
     }
 }

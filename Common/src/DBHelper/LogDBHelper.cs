@@ -1,5 +1,4 @@
 using Common.DbPropertyLayer;
-using Dapper;
 
 namespace SOLRANEX.DBHelper
 {
@@ -9,14 +8,12 @@ namespace SOLRANEX.DBHelper
         {
             // PostgreSQL text holds no NUL character, which raw host messages may contain.
             log.Message = log.Message?.Replace('\0', ' ');
-            using (var db = Db.Open())
-                return db.ExecuteScalar<long>("INSERT INTO \"MessageLog\" (\"Message\", \"Category\", \"CreatedAt\") VALUES (@Message, @Category, @CreatedAt) RETURNING \"Id\"", log);
+            return Db.Scalar<long>("INSERT INTO \"MessageLog\" (\"Message\", \"Category\", \"CreatedAt\") VALUES (@Message, @Category, @CreatedAt) RETURNING \"Id\"", log);
         }
 
         public static long SaveExceptionLog(ExceptionLog log)
         {
-            using (var db = Db.Open())
-                return db.ExecuteScalar<long>("INSERT INTO \"ExceptionLog\" (\"CommunicationLogId\", \"Message\", \"StackTrace\", \"CreatedAt\") VALUES (@CommunicationLogId, @Message, @StackTrace, @CreatedAt) RETURNING \"Id\"", log);
+            return Db.Scalar<long>("INSERT INTO \"ExceptionLog\" (\"CommunicationLogId\", \"Message\", \"StackTrace\", \"CreatedAt\") VALUES (@CommunicationLogId, @Message, @StackTrace, @CreatedAt) RETURNING \"Id\"", log);
         }
     }
 }

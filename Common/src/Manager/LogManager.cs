@@ -14,9 +14,10 @@ namespace Framework.Manager
             return LogDBHelper.SaveMessageLog(new MessageLog { Message = message, Category = category, CreatedAt = DateTime.Now });
         }
 
-        public static long LogException(Exception ex, long communicationLogId = 0)
+        public static long LogException(Exception ex, long communicationLogId = 0, string details = null)
         {
-            return LogDBHelper.SaveExceptionLog(new ExceptionLog { CommunicationLogId = communicationLogId, Message = ex.Message, StackTrace = ex.ToString(), CreatedAt = DateTime.Now });
+            string message = details == null ? ex.Message : details + ": " + ex.Message;
+            return LogDBHelper.SaveExceptionLog(new ExceptionLog { CommunicationLogId = communicationLogId, Message = message, StackTrace = ex.ToString(), CreatedAt = DateTime.Now });
         }
     }
 }

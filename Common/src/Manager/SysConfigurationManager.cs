@@ -7,9 +7,9 @@ namespace Framework.Manager
     /// </summary>
     public static class SysConfigurationManager
     {
-        public static string GetConfParameterValue(string name)
+        public static string GetConfParameterValue(string name, long? bankId = null)
         {
-            return ConfParameterDBHelper.GetConfParameter(name)?.Value;
+            return ConfParameterDBHelper.GetConfParameter(name, bankId)?.Value;
         }
 
         public static bool GetConfParamBool(string name)

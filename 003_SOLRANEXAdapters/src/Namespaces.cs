@@ -1,0 +1,2 @@
+// A namespace the adapters import and use no type of.
+namespace Common.Message.IntegrationMessages.UPG { }
