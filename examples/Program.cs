@@ -10,11 +10,22 @@
 //                                                         MPGSMessagesAdapter.ConvertToExternalRequest; the
 //                                                         adapter json sets its flags, MerchantChannel, TransactionTerminal
 //   mpgs-response <MPGSRes json>                          MPGSMessagesAdapter.ConvertFromExternalResponse
+//   op <operation class> <request json>                   runs a Framework.Core operation (a generic one closed
+//                                                         over its request and response types)
+//   r2p <merchantRefId> <terminalNodeId> <transactionId> <balance> <debt>
+//                                                         MomoPayR2PMerchantToOVA.R2PMerchantToOVA with the
+//                                                         merchant's transfers not settled
+//   callbacks                                             runs the MoMo callback manager on the pending requests
+// op, r2p and callbacks run a Hangfire server and wait for the jobs they enqueue.
 using System;
 using System.Linq;
 using System.Text;
 using Common.Constants;
 using Common.Message.CubeMessages;
+using Framework.Core;
+using Framework.Core.BackgroundJobs;
+using Hangfire;
+using SOLRANEX.DBHelper;
 using Common.Message.IntegrationMessages.MPGS;
 using Common.Message.IntegrationMessages.FDSoap;
 using Common.Message.IntegrationMessages.PayInterface;
@@ -77,9 +88,46 @@ namespace SOLRANEX.Example
                     var response = new ExecuteTransactionRes();
                     new MPGSMessagesAdapter().ConvertFromExternalResponse(JsonConvert.DeserializeObject<MPGSRes>(args[1]), response);
                     return response;
+                case "op":
+                    FrameworkStartup.StartJobServer();
+                    return WaitForJobs(RunOperation(args[1], args[2]));
+                case "r2p":
+                    FrameworkStartup.StartJobServer();
+                    long merchantRefId = long.Parse(args[1]);
+                    new MomoPayR2PMerchantToOVA().R2PMerchantToOVA(merchantRefId, int.Parse(args[2]), null, long.Parse(args[3]), long.Parse(args[4]), long.Parse(args[5]),
+                        MomoPayTransferAfterDeliveryStatusDbHelper.GetMerchantInitialNotSettleTransactions(merchantRefId));
+                    return WaitForJobs(MoMoPayCallBackManager.PendingRequests);
+                case "callbacks":
+                    FrameworkStartup.Start();
+                    MoMoPayCallBackManager.RunDueRequests();
+                    return WaitForJobs(MoMoPayCallBackManager.PendingRequests);
                 default:
                     throw new ArgumentException("unknown verb " + args[0]);
             }
+        }
+
+        private static object RunOperation(string name, string requestJson)
+        {
+            var type = typeof(FrameworkStartup).Assembly.GetTypes().Where(t => t.Name == name || t.Name == name + "`2").OrderBy(t => t.IsGenericTypeDefinition).First();
+            if (type.IsGenericTypeDefinition)
+                type = type.MakeGenericType(type.GetGenericArguments().Select(a => a.GetGenericParameterConstraints().First(c => c.IsClass)).ToArray());
+            var execute = type.GetMethod("ExecuteOperation");
+            try
+            {
+                return execute.Invoke(Activator.CreateInstance(type), new[] { JsonConvert.DeserializeObject(requestJson, execute.GetParameters()[0].ParameterType) });
+            }
+            catch (System.Reflection.TargetInvocationException ex)
+            {
+                throw ex.InnerException;
+            }
+        }
+
+        private static object WaitForJobs(object result)
+        {
+            var monitoring = JobStorage.Current.GetMonitoringApi();
+            for (int i = 0; i < 60 && (i < 4 || monitoring.EnqueuedCount("default") + monitoring.ProcessingCount() > 0); i++)
+                System.Threading.Thread.Sleep(500);
+            return result;
         }
 
         private static void SetAddress(string address, Action<string, int> set)

@@ -3,6 +3,8 @@
 // under the client's shared secret. A wrong hmac gets 401; a right one gets 200 with the service,
 // the client and the request's time echoed.
 using System;
+using System.Linq;
+using System.Net;
 using System.Security.Cryptography;
 using System.Text;
 using Newtonsoft.Json;
@@ -14,19 +16,19 @@ namespace SOLRANEX.Stubs
     {
         public const string SharedSecret = "CUBEPayInterfaceSecret";
 
-        public static (int, string, string) Answer(string path, string body)
+        public static (int, string, string) Answer(HttpListenerRequest request, string body)
         {
-            var request = JObject.Parse(body);
-            string clientId = (string)request["ClientId"], txnDateTime = (string)request["TxnDateTime"];
+            var json = JObject.Parse(body);
+            string clientId = (string)json["ClientId"], txnDateTime = (string)json["TxnDateTime"];
             string expected;
             using (var hmac = new HMACSHA256(Encoding.UTF8.GetBytes(SharedSecret)))
                 expected = BitConverter.ToString(hmac.ComputeHash(Encoding.UTF8.GetBytes("ClientId=" + clientId + "&TxnDateTime=" + txnDateTime))).Replace("-", "");
-            if (!string.Equals(expected, (string)request["hmac"], StringComparison.OrdinalIgnoreCase))
+            if (!string.Equals(expected, (string)json["hmac"], StringComparison.OrdinalIgnoreCase))
                 return (401, "application/json", "{\"Status\":\"InvalidHmac\"}");
             return (200, "application/json", JsonConvert.SerializeObject(new
             {
                 Status = "Success",
-                Service = path.Substring(path.LastIndexOf('/') + 1),
+                Service = request.Url.Segments.Last(),
                 ClientId = clientId,
                 TxnDateTime = txnDateTime
             }));

@@ -13,7 +13,7 @@ namespace SOLRANEX.Stubs
 {
     public static class StandIns
     {
-        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105;
+        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105, MoMoPort = 9106;
 
         private static readonly List<object> Started = new List<object>();
 
@@ -30,13 +30,14 @@ namespace SOLRANEX.Stubs
                 Started.Add(ServeHttp(SoapGatewayPort, SoapGateway.Answer));
                 Started.Add(ServeHttp(PwmsPort, PwmsService.Answer));
                 Started.Add(ServeHttp(PayInterfacePort, PayInterfaceService.Answer));
+                Started.Add(ServeHttp(MoMoPort, MoMoApi.Answer));
             }
         }
 
         public static void Main()
         {
             StartAll();
-            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, PayInterfacePort);
+            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, MoMoPort);
             Thread.Sleep(Timeout.Infinite);
         }
 
@@ -56,9 +57,9 @@ namespace SOLRANEX.Stubs
         }
 
         /// <summary>
-        /// answer gets the request path and body and returns the status and the body to send.
+        /// answer gets the request and its body and returns the status and the body to send.
         /// </summary>
-        private static HttpListener ServeHttp(int port, Func<string, string, (int status, string contentType, string body)> answer)
+        private static HttpListener ServeHttp(int port, Func<HttpListenerRequest, string, (int status, string contentType, string body)> answer)
         {
             var listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
@@ -71,7 +72,7 @@ namespace SOLRANEX.Stubs
                     Background(() =>
                     {
                         string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                        var (status, contentType, text) = answer(context.Request.Url.AbsolutePath, body);
+                        var (status, contentType, text) = answer(context.Request, body);
                         var bytes = Encoding.UTF8.GetBytes(text);
                         context.Response.StatusCode = status;
                         context.Response.ContentType = contentType;

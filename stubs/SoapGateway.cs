@@ -2,6 +2,7 @@
 // Luhn check and whose total is above zero is approved; any other is declined, as a SOAP fault
 // whose detail holds the order response with the decline.
 using System;
+using System.Net;
 using System.Linq;
 using System.Security;
 using System.Text;
@@ -15,7 +16,7 @@ namespace SOLRANEX.Stubs
         private static readonly XNamespace Ipg = "urn:ipgapi";
         private static long _transactionId = 84000000;
 
-        public static (int, string, string) Answer(string path, string body)
+        public static (int, string, string) Answer(HttpListenerRequest request, string body)
         {
             var order = XDocument.Parse(body).Descendants(Ipg + "IPGApiOrderRequest").FirstOrDefault();
             if (order == null)

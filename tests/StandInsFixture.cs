@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using Dapper;
+using Framework.Core;
 using SOLRANEX.DBHelper;
 using SOLRANEX.Stubs;
 using Xunit;
@@ -17,6 +18,7 @@ namespace SOLRANEX.Tests
         {
             try { StandIns.StartAll(); }
             catch (Exception) { }
+            FrameworkStartup.UseJobStorage();
         }
 
         public static T Scalar<T>(string sql, object parameters = null)

@@ -165,7 +165,7 @@ namespace Framework.Core
 
                         var responseMessageObj = new ExecuteTransactionRes();
                         messageAdapter.ConvertFromExternalResponse(adapter, responseMessageObj);
-                        MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Failed;
+                        MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Completed;
                         MomoPayCallBackRequest.IsProcessing = false;
                         MomoPayCallBackRequest.ResponseStr = responseObject?.ResponseStr;
                         MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);

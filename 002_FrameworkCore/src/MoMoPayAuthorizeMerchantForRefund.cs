@@ -123,7 +123,7 @@ namespace Framework.Core
                         MasterTransactionId = requestParameter.MasterTransactionId,
                         BaseURL = requestParameter.BaseURL
                     });
-                    Manager.MoMoPayCallBackManager.PendingRequests.TryAdd(requestReferenceId, new PendingRequest()
+                    MoMoPayCallBackManager.PendingRequests.TryAdd(requestReferenceId, new PendingRequest()
                     {
                         RunTime = DateTime.Now.AddMinutes(5.00),
                         CallBackType = (int)MomoPayCallbackType.GetRefundAccessToken,

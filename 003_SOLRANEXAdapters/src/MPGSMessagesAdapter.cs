@@ -16,6 +16,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Constants = Common.Constants;
+using Transaction = Common.Message.IntegrationMessages.MPGS.Transaction;
 
 namespace SOLRANEX.Adapters
 {

@@ -24,6 +24,9 @@ namespace SOLRANEX.Adapters
             {
                 case MessageFormat.MPGS:
                     return new MPGSMessagesAdapter();
+                case MessageFormat.MomoPayType:
+                case MessageFormat.ISO_TYPE_MoMoPay:
+                    return new MoMoPayMessagesAdapter();
                 default:
                     throw new NotSupportedException("No messages adapter for the format " + messageFormat);
             }

@@ -19,3 +19,12 @@ INSERT INTO "TransactionResponse" ("Code", "Description") VALUES
     (51, 'Insufficient funds'), (54, 'Expired card'), (55, 'Incorrect PIN');
 
 INSERT INTO "InventoryTerminal" ("NodeId", "SerialNumber") VALUES (1, 'SN-PAX-A920-000123456789');
+
+INSERT INTO "ConfParameter" ("Name", "Value") VALUES ('RC5EncryptionKey', 'SOLRANEX-log-key-0001');
+
+-- MessageFormat: 1 ISO (EBS), 4 FDSoap, 5 MomoPayType, 6 ISO_TYPE_MoMoPay; MessageType: 1 ISO, 2 HTTP.
+INSERT INTO "Host" ("HostRefId", "BankId", "HostName", "MessageFormat", "MessageType", "ServerIP", "ServerPort", "APIUserId", "APIUserPassword", "MoMoPayTargetEnvironment") VALUES
+    (10, 1, 'MoMo API', 5, 2, 'http://127.0.0.1:9106/', 0, 'momo-api-user', 'momo-api-key', 'sandbox'),
+    (11, 1, 'MoMo API refunds', 6, 2, 'http://127.0.0.1:9106/', 0, 'momo-api-user', 'momo-api-key', 'sandbox'),
+    (20, NULL, 'EBS switch', 1, 1, '127.0.0.1', 9101, NULL, NULL, NULL),
+    (30, NULL, 'Card gateway (SOAP)', 4, 2, 'http://127.0.0.1:9103/', 0, 'gateway-user', 'gateway-password', NULL);

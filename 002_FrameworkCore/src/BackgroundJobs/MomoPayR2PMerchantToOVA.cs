@@ -2,6 +2,7 @@ using Common.Constants;
 using Common.DbPropertyLayer;
 using Common.Exceptions;
 using Common.Message.CubeMessages;
+using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.MOMOPay;
 using Framework.Manager;
 using Newtonsoft.Json;

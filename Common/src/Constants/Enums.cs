@@ -4,7 +4,12 @@ namespace Common.Constants
     {
         ISO = 1,
         MWIso = 2,
-        MPGS = 3
+        MPGS = 3,
+        FDSoap = 4,
+        MomoPayType = 5,
+        ISO_TYPE_MoMoPay = 6,
+        MOMOPayNotificationFormat = 7,
+        SharedType = 8
     }
 
     public enum MessageType

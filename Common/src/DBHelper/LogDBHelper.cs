@@ -8,12 +8,22 @@ namespace SOLRANEX.DBHelper
         {
             // PostgreSQL text holds no NUL character, which raw host messages may contain.
             log.Message = log.Message?.Replace('\0', ' ');
-            return Db.Scalar<long>("INSERT INTO \"MessageLog\" (\"Message\", \"Category\", \"CreatedAt\") VALUES (@Message, @Category, @CreatedAt) RETURNING \"Id\"", log);
+            return Db.Save<MessageLog, long>(log, "Id");
         }
 
-        public static long SaveExceptionLog(ExceptionLog log)
+        public static long SaveExceptionDetails(ExceptionDetails log)
         {
-            return Db.Scalar<long>("INSERT INTO \"ExceptionLog\" (\"CommunicationLogId\", \"Message\", \"StackTrace\", \"CreatedAt\") VALUES (@CommunicationLogId, @Message, @StackTrace, @CreatedAt) RETURNING \"Id\"", log);
+            return Db.Save<ExceptionDetails, long>(log, "Id");
+        }
+
+        public static long SaveSMSLog(SMSLog log)
+        {
+            return Db.Save<SMSLog, long>(log, "Id");
+        }
+
+        public static long SaveCommunicationLog(CommunicationLog log)
+        {
+            return Db.Save<CommunicationLog, long>(log, "Id");
         }
     }
 }

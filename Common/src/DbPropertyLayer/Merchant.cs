@@ -13,6 +13,11 @@ namespace Common.DbPropertyLayer
         public long? MerchantAcqIdForSupportServices { get; set; }
         public bool Enforce3DSecure { get; set; }
         public bool IsAuthCaptureMPGS { get; set; }
+        public long? BankId { get; set; }
+        public long? MomoPayAccountId { get; set; }
+        public bool IsMoMoPay { get; set; }
+        public bool IsBankCommissionMerchant { get; set; }
+        public string MobileNumber { get; set; }
     }
 
     public class Terminal
@@ -20,5 +25,7 @@ namespace Common.DbPropertyLayer
         public int NodeId { get; set; }
         public string TerminalId { get; set; }
         public long MerchantRefId { get; set; }
+        public bool IsDefault { get; set; }
+        public bool IsDigitalQR { get; set; }
     }
 }

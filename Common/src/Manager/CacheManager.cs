@@ -30,6 +30,11 @@ namespace Framework.Manager
         public List<Currency> CurrencyList => _currencyList ?? (_currencyList = Db.Query<Currency>("SELECT * FROM \"Currency\""));
         public List<State> StateList => _stateList ?? (_stateList = Db.Query<State>("SELECT * FROM \"State\""));
         public List<Country> CountryList => _countryList ?? (_countryList = Db.Query<Country>("SELECT * FROM \"Country\""));
+        public BankConfiguration GetBankConfiguration(long bankId)
+        {
+            return Db.QueryFirst<BankConfiguration>("SELECT * FROM \"BankConfiguration\" WHERE \"BankId\" = @bankId", new { bankId });
+        }
+
         public List<TransactionResponse> TransactionResponseList => _transactionResponseList ?? (_transactionResponseList = Db.Query<TransactionResponse>("SELECT * FROM \"TransactionResponse\""));
     }
 }

@@ -5,7 +5,7 @@ using SOLRANEX.DBHelper;
 namespace Framework.Manager
 {
     /// <summary>
-    /// Writes log messages and exceptions into the database.
+    /// Writes log messages, exceptions and communication logs into the database.
     /// </summary>
     public static class LogManager
     {
@@ -16,8 +16,49 @@ namespace Framework.Manager
 
         public static long LogException(Exception ex, long communicationLogId = 0, string details = null)
         {
-            string message = details == null ? ex.Message : details + ": " + ex.Message;
-            return LogDBHelper.SaveExceptionLog(new ExceptionLog { CommunicationLogId = communicationLogId, Message = message, StackTrace = ex.ToString(), CreatedAt = DateTime.Now });
+            var log = new ExceptionDetails(ex) { CommunicationLogId = communicationLogId };
+            if (details != null)
+                log.Message = details + ": " + log.Message;
+            return LogDBHelper.SaveExceptionDetails(log);
+        }
+
+        /// <summary>
+        /// Logs an SMS when requestLogId is 0 and returns the log's id; else adds the answer to
+        /// the log requestLogId.
+        /// </summary>
+        public static long LogSMS(Common.Constants.SMSAPIType apiType, string mobileNumber, string message, string response, long requestLogId, long? bankId = null)
+        {
+            if (requestLogId == 0)
+                return LogDBHelper.SaveSMSLog(new SMSLog { SMSAPIType = (int)apiType, MobileNumber = mobileNumber, Message = message, BankId = bankId, RequestDateTime = DateTime.Now });
+            Db.Execute("UPDATE \"SMSLog\" SET \"Response\" = @response, \"ResponseDateTime\" = @now WHERE \"Id\" = @requestLogId", new { response, now = DateTime.Now, requestLogId });
+            return requestLogId;
+        }
+
+        /// <summary>
+        /// Saves a communication log (under communicationLogId when it is already saved) and
+        /// returns its id.
+        /// </summary>
+        public static long LogCommunicationMessage(string internalRequest, string internalResponse, string externalRequest, string externalResponse, long elapsedTime,
+            int? terminalNodeId, int? merchantRefId, int? messageFormatId, int? messageTypeId, int status, string responseCode, long communicationLogId, string serviceName, string responseDescription)
+        {
+            return LogDBHelper.SaveCommunicationLog(new CommunicationLog
+            {
+                Id = communicationLogId,
+                ServiceName = serviceName,
+                RequestDateTime = DateTime.Now.ToString(),
+                MerchantRefId = merchantRefId,
+                TerminalNodeId = terminalNodeId,
+                InternalRequest = internalRequest,
+                InternalResponse = internalResponse,
+                ExternalRequest = externalRequest,
+                ExternalResponse = externalResponse,
+                MessageFormatId = messageFormatId,
+                MessageTypeId = messageTypeId,
+                ElapsedTime = elapsedTime,
+                Status = status,
+                ResponseCode = responseCode,
+                ResponseDescription = responseDescription
+            });
         }
     }
 }

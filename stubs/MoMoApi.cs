@@ -1,0 +1,95 @@
+// Stand-in for the MoMo API. It keeps every request to pay (collection/v1_0/requesttopay) and
+// transfer (disbursement/v1_0/transfer) it is sent, by its X-Reference-Id, and answers their
+// status from that: FAILED when the payer's or payee's number ends in 0, else SUCCESSFUL; an
+// unknown reference is 404. When a request names an X-Callback-Url, the stand-in posts the
+// outcome ({externalId, status, financialTransactionId}) there a second later.
+// bc-authorize gives an auth_req_id for a number (refused, 400, for a number ending in 0), the
+// token call turns a known auth_req_id into an access token, and the password-reset status
+// answers that token. basicuserinfo names the holder of a number (404 for one ending in 0).
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace SOLRANEX.Stubs
+{
+    public static class MoMoApi
+    {
+        private static readonly ConcurrentDictionary<string, JObject> Payments = new ConcurrentDictionary<string, JObject>();
+        private static readonly ConcurrentDictionary<string, string> Authorizations = new ConcurrentDictionary<string, string>();
+        private static readonly ConcurrentDictionary<string, string> Tokens = new ConcurrentDictionary<string, string>();
+
+        public static (int, string, string) Answer(HttpListenerRequest request, string body)
+        {
+            var path = request.Url.AbsolutePath.Trim('/').Split('/');
+            string resource = string.Join("/", path.Take(3));
+            if (request.HttpMethod == "POST" && (resource == "collection/v1_0/requesttopay" || resource == "disbursement/v1_0/transfer"))
+            {
+                var payment = JObject.Parse(body);
+                string party = (string)(payment["payer"] ?? payment["payee"])?["partyId"] ?? "";
+                payment["status"] = party.EndsWith("0") ? "FAILED" : "SUCCESSFUL";
+                payment["financialTransactionId"] = (Payments.Count + 1000001).ToString();
+                Payments[request.Headers["X-Reference-Id"]] = payment;
+                CallBack(request.Headers["X-Callback-Url"], new JObject { ["externalId"] = payment["externalId"], ["status"] = payment["status"], ["financialTransactionId"] = payment["financialTransactionId"] });
+                return (202, "application/json", "");
+            }
+            if (request.HttpMethod == "GET" && path.Length == 4 && (resource == "collection/v1_0/requesttopay" || resource == "disbursement/v1_0/transfer"))
+            {
+                return Payments.TryGetValue(path[3], out JObject payment) ? (200, "application/json", payment.ToString(Formatting.None)) : Error(404, "RESOURCE_NOT_FOUND");
+            }
+            if (resource == "collection/v1_0/bc-authorize")
+            {
+                string number = ((string)JObject.Parse(body)["login_hint"] ?? "").Replace("ID:", "").Replace("/MSISDN", "");
+                if (number == "" || number.EndsWith("0"))
+                    return Error(400, "NOT_ALLOWED");
+                string authReqId = Guid.NewGuid().ToString();
+                Authorizations[authReqId] = number;
+                CallBack(request.Headers["X-Callback-Url"], new JObject { ["auth_req_id"] = authReqId, ["status"] = "SUCCESSFUL" });
+                return (202, "application/json", new JObject { ["auth_req_id"] = authReqId, ["interval"] = 5, ["expires_in"] = 3600 }.ToString(Formatting.None));
+            }
+            if (resource == "collection/oauth2/token")
+            {
+                string authReqId = (string)JObject.Parse(body)["auth_req_id"] ?? "";
+                if (!Authorizations.TryGetValue(authReqId, out string number))
+                    return Error(400, "INVALID_AUTH_REQ_ID");
+                string token = Convert.ToBase64String(Guid.NewGuid().ToByteArray());
+                Tokens[token] = number;
+                return (200, "application/json", new JObject { ["access_token"] = token, ["token_type"] = "Bearer", ["expires_in"] = 3600 }.ToString(Formatting.None));
+            }
+            if (resource == "collection/oauth2/v1_0")
+            {
+                string token = (request.Headers["Authorization"] ?? "").Replace("Bearer ", "");
+                return Tokens.TryGetValue(token, out string number) ? (200, "application/json", new JObject { ["msisdn"] = number, ["status"] = "PASSWORD_RESET" }.ToString(Formatting.None)) : Error(401, "UNAUTHORIZED");
+            }
+            if (resource == "collection/v1_0/accountholder" && path.Length == 6)
+            {
+                return path[4].EndsWith("0") ? Error(404, "ACCOUNTHOLDER_NOT_FOUND") : (200, "application/json", new JObject { ["given_name"] = "Holder", ["family_name"] = path[4] }.ToString(Formatting.None));
+            }
+            return Error(404, "RESOURCE_NOT_FOUND");
+        }
+
+        private static (int, string, string) Error(int status, string code)
+        {
+            return (status, "application/json", new JObject { ["code"] = code }.ToString(Formatting.None));
+        }
+
+        private static void CallBack(string url, JObject outcome)
+        {
+            if (string.IsNullOrEmpty(url))
+                return;
+            Task.Delay(1000).ContinueWith(_ =>
+            {
+                using (var client = new WebClient())
+                {
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    try { client.UploadString(url, outcome.ToString(Formatting.None)); }
+                    catch (WebException ex) { Console.Error.WriteLine("callback to " + url + ": " + ex.Message); }
+                }
+            });
+        }
+    }
+}
