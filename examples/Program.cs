@@ -16,12 +16,16 @@
 //                                                         MomoPayR2PMerchantToOVA.R2PMerchantToOVA with the
 //                                                         merchant's transfers not settled
 //   callbacks                                             runs the MoMo callback manager on the pending requests
+//   sms <bankId> <mobile> <message> [<BankNotificationModel json>]
+//                                                         BankNotificationSMSManager.SendSms
 // op, r2p and callbacks run a Hangfire server and wait for the jobs they enqueue.
 using System;
 using System.Linq;
 using System.Text;
 using Common.Constants;
+using Common.Message.BankNotificationManagement;
 using Common.Message.CubeMessages;
+using Framework.Core.SMS;
 using Framework.Core;
 using Framework.Core.BackgroundJobs;
 using Hangfire;
@@ -43,17 +47,17 @@ namespace SOLRANEX.Example
     {
         private class PayInterfaceRequest : PayInterfaceIntegrationRequestBase { }
 
-        public static int Main(string[] args)
+        public static void Main(string[] args)
         {
             try
             {
                 Console.WriteLine(JsonConvert.SerializeObject(Run(args), Formatting.Indented, new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore }));
-                return 0;
+                Environment.Exit(0);
             }
             catch (Exception ex)
             {
                 Console.Error.WriteLine(ex.GetType().Name + ": " + ex.Message);
-                return 1;
+                Environment.Exit(1);
             }
         }
 
@@ -101,6 +105,9 @@ namespace SOLRANEX.Example
                     FrameworkStartup.Start();
                     MoMoPayCallBackManager.RunDueRequests();
                     return WaitForJobs(MoMoPayCallBackManager.PendingRequests);
+                case "sms":
+                    var model = args.Length > 4 ? JsonConvert.DeserializeObject<BankNotificationModel>(args[4]) : new BankNotificationModel();
+                    return new BankNotificationSMSManager().SendSms(args[2], args[3], args[3], 0, long.Parse(args[1]), model);
                 default:
                     throw new ArgumentException("unknown verb " + args[0]);
             }

@@ -6,6 +6,8 @@
 // bc-authorize gives an auth_req_id for a number (refused, 400, for a number ending in 0), the
 // token call turns a known auth_req_id into an access token, and the password-reset status
 // answers that token. basicuserinfo names the holder of a number (404 for one ending in 0).
+// notification/v1_0/sms sends an SMS to one "+number" (200), notification/v2_0/sms to each of
+// receiverAddress (201); a request without receiver or text gets 400.
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
@@ -68,6 +70,16 @@ namespace SOLRANEX.Stubs
             if (resource == "collection/v1_0/accountholder" && path.Length == 6)
             {
                 return path[4].EndsWith("0") ? Error(404, "ACCOUNTHOLDER_NOT_FOUND") : (200, "application/json", new JObject { ["given_name"] = "Holder", ["family_name"] = path[4] }.ToString(Formatting.None));
+            }
+            if (resource == "notification/v1_0/sms" || resource == "notification/v2_0/sms")
+            {
+                var sms = JObject.Parse(body);
+                bool v1 = resource == "notification/v1_0/sms";
+                var receivers = v1 ? new[] { ((string)sms["to"] ?? "").TrimStart('+') } : sms["receiverAddress"]?.ToObject<string[]>() ?? new string[0];
+                if (string.IsNullOrEmpty((string)(v1 ? sms["body"] : sms["message"])) || receivers.Length == 0 || receivers.Any(r => r == "" || !r.All(char.IsDigit)))
+                    return (400, "application/json", new JObject { ["statusCode"] = "4000", [v1 ? "statusDescription" : "statusMessage"] = "A receiver and a text are required" }.ToString(Formatting.None));
+                string sent = "Sent to " + string.Join(", ", receivers);
+                return (v1 ? 200 : 201, "application/json", new JObject { ["statusCode"] = "0000", [v1 ? "statusDescription" : "statusMessage"] = sent }.ToString(Formatting.None));
             }
             return Error(404, "RESOURCE_NOT_FOUND");
         }

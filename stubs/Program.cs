@@ -13,7 +13,7 @@ namespace SOLRANEX.Stubs
 {
     public static class StandIns
     {
-        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105, MoMoPort = 9106;
+        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105, MoMoPort = 9106, BankNotificationPort = 9107;
 
         private static readonly List<object> Started = new List<object>();
 
@@ -31,13 +31,14 @@ namespace SOLRANEX.Stubs
                 Started.Add(ServeHttp(PwmsPort, PwmsService.Answer));
                 Started.Add(ServeHttp(PayInterfacePort, PayInterfaceService.Answer));
                 Started.Add(ServeHttp(MoMoPort, MoMoApi.Answer));
+                Started.Add(ServeHttp(BankNotificationPort, BankNotificationHost.Answer));
             }
         }
 
         public static void Main()
         {
             StartAll();
-            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, MoMoPort);
+            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, BankNotificationPort);
             Thread.Sleep(Timeout.Infinite);
         }
 

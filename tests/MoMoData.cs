@@ -21,7 +21,7 @@ namespace SOLRANEX.Tests
         {
             Account = new MomoPayAccount { MomoPayMobileNumber = mobileNumber, IsMaster = master };
             Db.Save<MomoPayAccount, long>(Account, "Id");
-            Merchant = new Merchant { MerchantName = "Test " + mobileNumber, BankId = 1, CategoryCodeId = 5999, MomoPayAccountId = Account.Id, IsMoMoPay = true, MerchantId = new Random().Next(1, int.MaxValue) };
+            Merchant = new Merchant { MerchantName = "Test " + mobileNumber, BankId = 1, CategoryCodeId = 5999, MomoPayAccountId = Account.Id, IsMoMoPay = true, MobileNumber = mobileNumber, MerchantId = new Random().Next(1, int.MaxValue) };
             Db.Save<Merchant, long>(Merchant, "MerchantRefId");
             Terminal = new Terminal { NodeId = (int)Merchant.MerchantRefId + 100000, TerminalId = "TT" + Merchant.MerchantRefId, MerchantRefId = Merchant.MerchantRefId, IsDefault = true, IsDigitalQR = true };
             Db.Execute("INSERT INTO \"Terminal\" (\"NodeId\", \"TerminalId\", \"MerchantRefId\", \"IsDefault\", \"IsDigitalQR\") VALUES (@NodeId, @TerminalId, @MerchantRefId, true, true)", Terminal);

@@ -26,7 +26,10 @@ namespace SOLRANEX.Adapters
                     return new MPGSMessagesAdapter();
                 case MessageFormat.MomoPayType:
                 case MessageFormat.ISO_TYPE_MoMoPay:
+                case MessageFormat.MOMOPayNotificationFormat:
                     return new MoMoPayMessagesAdapter();
+                case MessageFormat.SharedType:
+                    return new SharedMessagesAdapter();
                 default:
                     throw new NotSupportedException("No messages adapter for the format " + messageFormat);
             }

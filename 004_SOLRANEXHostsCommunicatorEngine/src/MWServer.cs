@@ -37,7 +37,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
             [MessageFormat.FDSoap] = typeof(FDSoapCommuincator),
             [MessageFormat.MomoPayType] = typeof(MoMoPayCommunicator),
             [MessageFormat.ISO_TYPE_MoMoPay] = typeof(MoMoPayCommunicator),
-            [MessageFormat.MOMOPayNotificationFormat] = typeof(MoMoPayCommunicator)
+            [MessageFormat.MOMOPayNotificationFormat] = typeof(MoMoPayCommunicator),
+            [MessageFormat.SharedType] = typeof(BankNotificationCommunicator)
         };
 
         private List<HostsCommunicator> _hostsList;

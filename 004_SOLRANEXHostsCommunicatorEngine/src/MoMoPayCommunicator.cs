@@ -3,6 +3,7 @@ using System.Text;
 using Common.Constants;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.MOMOPay;
+using Common.Message.IntegrationMessages.MOMOPayNotification;
 using Newtonsoft.Json;
 using RestSharp;
 using static Common.Constants.MOMOPayConstants;
@@ -13,14 +14,17 @@ namespace SOLRANEX.HostsCommunicatorEngine
     /// Talks to the MoMo API at ServerIP, its base URL: one HTTP call per SendMessage, chosen by
     /// the configurations' TransactionType. A call carries the merchant's token when given, else
     /// the API user and password of the configurations or of the host. The reply is its status
-    /// code and body; no reply at all gives null.
+    /// code and body; no reply at all gives null. A notification (MOMOPayNotificationConfigurations)
+    /// is an SMS of version 1 (operational) or version 2 (transaction).
     /// </summary>
     public class MoMoPayCommunicator : HostsCommunicatorWithVariables
     {
         public override ExternalResponseBase SendMessage(ExternalRequestBase message, AdditionalConfigurations additionalConfigurations)
         {
-            var configurations = (MOMOPayConfigurations)additionalConfigurations;
-            var (method, path, body) = Route(configurations, message);
+            var configurations = additionalConfigurations as MOMOPayConfigurations ?? new MOMOPayConfigurations();
+            var notification = additionalConfigurations as MOMOPayNotificationConfigurations;
+            var (method, path, body) = notification == null ? Route(configurations, message)
+                : (Method.POST, notification.NotificationType == MOMOPayNotificationConstants.MOMOPayNotificationType.OperationalNotification ? "notification/v1_0/sms" : "notification/v2_0/sms", (object)message);
             var request = new RestRequest(path, method) { Timeout = ConnectionTimeout };
             if (!string.IsNullOrEmpty(configurations.MerchantToken))
                 request.AddHeader("Authorization", "Bearer " + configurations.MerchantToken);

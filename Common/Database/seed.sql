@@ -28,3 +28,13 @@ INSERT INTO "Host" ("HostRefId", "BankId", "HostName", "MessageFormat", "Message
     (11, 1, 'MoMo API refunds', 6, 2, 'http://127.0.0.1:9106/', 0, 'momo-api-user', 'momo-api-key', 'sandbox'),
     (20, NULL, 'EBS switch', 1, 1, '127.0.0.1', 9101, NULL, NULL, NULL),
     (30, NULL, 'Card gateway (SOAP)', 4, 2, 'http://127.0.0.1:9103/', 0, 'gateway-user', 'gateway-password', NULL);
+
+-- Notification hosts (MessageFormat 8 SharedType, 7 MOMOPayNotificationFormat) and the banks that
+-- use them: bank 2 the shared host, banks 3 and 4 the MoMo SMS API in versions 1 and 2; bank 5 has
+-- no notification host.
+INSERT INTO "Host" ("HostRefId", "HostName", "MessageFormat", "MessageType", "ServerIP", "MomoPaySMSVersion", "MoMoPayTargetEnvironment", "CorrelationId") VALUES
+    (50, 'Bank notification host', 8, 2, 'http://127.0.0.1:9107/', NULL, NULL, NULL),
+    (40, 'MoMo SMS v1', 7, 2, 'http://127.0.0.1:9106/', 1, 'SOLRANEX', NULL),
+    (41, 'MoMo SMS v2', 7, 2, 'http://127.0.0.1:9106/', 2, 'SOLRANEX', 'solranex-sms');
+
+INSERT INTO "BankConfiguration" ("BankId", "HostRefIdForNotification") VALUES (2, 50), (3, 40), (4, 41), (5, NULL);
