@@ -10,8 +10,9 @@
 //                                                         MPGSMessagesAdapter.ConvertToExternalRequest; the
 //                                                         adapter json sets its flags, MerchantChannel, TransactionTerminal
 //   mpgs-response <MPGSRes json>                          MPGSMessagesAdapter.ConvertFromExternalResponse
-//   op <operation class> <request json>                   runs a Framework.Core operation (a generic one closed
-//                                                         over its request and response types)
+//   op <operation class> <request json> [<userId>]        runs an operation of Framework.Core or TransactionManagement
+//                                                         (a generic one closed over its request and response
+//                                                         types), for the user's profile when given
 //   r2p <merchantRefId> <terminalNodeId> <transactionId> <balance> <debt>
 //                                                         MomoPayR2PMerchantToOVA.R2PMerchantToOVA with the
 //                                                         merchant's transfers not settled
@@ -39,6 +40,7 @@ using Newtonsoft.Json.Linq;
 using SOLRANEX.Adapters;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference;
+using SOLRANEX.TransactionManagement;
 using SOLRANEX.Utilities;
 
 namespace SOLRANEX.Example
@@ -94,7 +96,7 @@ namespace SOLRANEX.Example
                     return response;
                 case "op":
                     FrameworkStartup.StartJobServer();
-                    return WaitForJobs(RunOperation(args[1], args[2]));
+                    return WaitForJobs(RunOperation(args[1], args[2], args.ElementAtOrDefault(3)));
                 case "r2p":
                     FrameworkStartup.StartJobServer();
                     long merchantRefId = long.Parse(args[1]);
@@ -113,15 +115,19 @@ namespace SOLRANEX.Example
             }
         }
 
-        private static object RunOperation(string name, string requestJson)
+        private static object RunOperation(string name, string requestJson, string userId)
         {
-            var type = typeof(FrameworkStartup).Assembly.GetTypes().Where(t => t.Name == name || t.Name == name + "`2").OrderBy(t => t.IsGenericTypeDefinition).First();
+            var type = typeof(FrameworkStartup).Assembly.GetTypes().Concat(typeof(ManualSettlement).Assembly.GetTypes())
+                .Where(t => t.Name == name || t.Name == name + "`2").OrderBy(t => t.IsGenericTypeDefinition).First();
             if (type.IsGenericTypeDefinition)
                 type = type.MakeGenericType(type.GetGenericArguments().Select(a => a.GetGenericParameterConstraints().First(c => c.IsClass)).ToArray());
             var execute = type.GetMethod("ExecuteOperation");
+            var operation = Activator.CreateInstance(type);
+            if (userId != null)
+                type.GetProperty("profile").SetValue(operation, UserProfileDBHelper.GetUserProfile(long.Parse(userId), false));
             try
             {
-                return execute.Invoke(Activator.CreateInstance(type), new[] { JsonConvert.DeserializeObject(requestJson, execute.GetParameters()[0].ParameterType) });
+                return execute.Invoke(operation, new[] { JsonConvert.DeserializeObject(requestJson, execute.GetParameters()[0].ParameterType) });
             }
             catch (System.Reflection.TargetInvocationException ex)
             {

@@ -14,8 +14,8 @@ INSERT INTO "Merchant" ("MerchantRefId", "MerchantId", "MerchantName", "BankId",
     (5, 100200399, 'Bank Commission', 1, NULL, 4, true, true, NULL, 2);
 
 INSERT INTO "Terminal" ("NodeId", "TerminalId", "MerchantRefId", "IsDefault", "IsDigitalQR") VALUES
-    (1, 'T0000001', 1, true, true), (2, 'T0000002', 2, true, false), (3, 'T0000003', 3, true, false),
-    (4, 'T0000004', 4, true, false), (5, 'T0000005', 5, true, false);
+    (1, 10000001, 1, true, true), (2, 10000002, 2, true, false), (3, 10000003, 3, true, false),
+    (4, 10000004, 4, true, false), (5, 10000005, 5, true, false);
 
 INSERT INTO "GroupCategoryCode" ("BankId", "CategoryCodeId", "AutoSettlementDays") VALUES (1, 5411, 3);
 
@@ -32,5 +32,21 @@ INSERT INTO "MomoPaySettelmentAfterDelivery" ("TransactionId", "MerchantRefId", 
 
 INSERT INTO "MomoPayTransactionCommission" ("TransactionId", "CommissionAmount") VALUES (1, 200);
 
+INSERT INTO "MomoPayRefundTxnDetails" ("MasterTransactionId", "TransactionId", "MerchantRefId", "TerminalNodeId", "Stage", "Status", "Reason", "DateTime", "TransactionAmount") VALUES
+    (1, 1, 1, 1, 1, 1, 'Customer refund', now(), 2500), (1, 1, 1, 1, 8, 3, 'R2P Merchant to OVA', now(), 2500);
+
+-- Back office: user 1 makes batches of merchant 1, user 2 checks them. Batch 1 settles AMS
+-- transactions 11 and 12; batch 2 suspects AMS transaction 13 of merchant 2.
+INSERT INTO "UserProfile" ("UserId", "UserName", "MerchantRefId") VALUES (1, 'maker', 1), (2, 'checker', NULL);
+INSERT INTO "AMSTransactions" ("AMSTransactionId", "TxnId", "Amount", "NetAmount", "MerchantRefID", "CreateDateTime", "UpdateDateTime") VALUES
+    (11, 11, 3000, 2900, 1, now(), now()), (12, 12, 2000, 1900, 1, now(), now()), (13, 13, 4000, 3800, 2, now(), now());
+INSERT INTO "ApprovalBatch" ("ID", "Status", "IsSettle", "MakerId") VALUES (1, 1, true, 1), (2, 1, false, 1);
+INSERT INTO "ApprovalBatchDetail" ("BatchId", "AMSTransactionId", "StatusId") VALUES (1, 11, 1), (1, 12, 1), (2, 13, 1);
+INSERT INTO "AggAMSTransactions" ("BatchId", "MerchantRefId", "Amount") VALUES (1, 1, 4800), (2, 2, 3800);
+INSERT INTO "AMSBalance" ("MerchantRefId", "Balance") VALUES (1, 0), (2, 0);
+INSERT INTO "ShadowBalance" ("MerchantRefId", "CurrentBalance") VALUES (1, 0), (2, 0);
+
+SELECT setval(pg_get_serial_sequence('"AMSTransactions"', 'AMSTransactionId'), 100), setval(pg_get_serial_sequence('"ApprovalBatch"', 'ID'), 100),
+    setval(pg_get_serial_sequence('"UserProfile"', 'UserId'), 100);
 SELECT setval(pg_get_serial_sequence('"MomoPayAccount"', 'Id'), 100), setval(pg_get_serial_sequence('"Merchant"', 'MerchantRefId'), 100),
     setval(pg_get_serial_sequence('"Transaction"', 'ID'), 100);

@@ -23,7 +23,7 @@ namespace SOLRANEX.Tests
             Db.Save<MomoPayAccount, long>(Account, "Id");
             Merchant = new Merchant { MerchantName = "Test " + mobileNumber, BankId = 1, CategoryCodeId = 5999, MomoPayAccountId = Account.Id, IsMoMoPay = true, MobileNumber = mobileNumber, MerchantId = new Random().Next(1, int.MaxValue) };
             Db.Save<Merchant, long>(Merchant, "MerchantRefId");
-            Terminal = new Terminal { NodeId = (int)Merchant.MerchantRefId + 100000, TerminalId = "TT" + Merchant.MerchantRefId, MerchantRefId = Merchant.MerchantRefId, IsDefault = true, IsDigitalQR = true };
+            Terminal = new Terminal { NodeId = (int)Merchant.MerchantRefId + 100000, TerminalId = 900000 + Merchant.MerchantRefId, MerchantRefId = Merchant.MerchantRefId, IsDefault = true, IsDigitalQR = true };
             Db.Execute("INSERT INTO \"Terminal\" (\"NodeId\", \"TerminalId\", \"MerchantRefId\", \"IsDefault\", \"IsDigitalQR\") VALUES (@NodeId, @TerminalId, @MerchantRefId, true, true)", Terminal);
             Transaction = new Transaction { MerchantRefId = Merchant.MerchantRefId, TerminalNodeId = Terminal.NodeId, Amount = 10000, CurrencyId = 818, URN = "URN-T", DateTime = DateTime.Now };
             TransactionDBHelper.SaveTransaction(Transaction);

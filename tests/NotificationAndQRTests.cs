@@ -60,7 +60,7 @@ namespace SOLRANEX.Tests
             var order = QROrderDBHelper.GetQROrder(response.TxnId);
             Assert.Equal(25.50m, order.Amount);
             Assert.Contains("0540525.50", order.ISOQR);
-            Assert.Contains(data.Terminal.TerminalId, order.ISOQR);
+            Assert.Contains(data.Terminal.TerminalId.ToString(), order.ISOQR);
             Assert.True(order.PWMSTxnId > 0);
         }
 

@@ -62,7 +62,7 @@ CREATE TABLE "Merchant" (
 
 CREATE TABLE "Terminal" (
     "NodeId" int PRIMARY KEY,
-    "TerminalId" text,
+    "TerminalId" numeric,
     "MerchantRefId" bigint,
     "IsDefault" boolean NOT NULL DEFAULT false,
     "IsDigitalQR" boolean NOT NULL DEFAULT false
@@ -82,7 +82,7 @@ CREATE TABLE "Transaction" (
 );
 
 CREATE TABLE "AMSTransactions" (
-    "Id" bigserial PRIMARY KEY,
+    "AMSTransactionId" bigserial PRIMARY KEY,
     "TxnId" bigint,
     "TransactionTypeId" int,
     "Amount" bigint,
@@ -279,3 +279,89 @@ CREATE TABLE "Host" (
     "MomoPaySMSVersion" int,
     "CorrelationId" text
 );
+
+-- Back-office tables (part 005).
+CREATE TABLE "ApprovalBatch" (
+    "ID" serial PRIMARY KEY,
+    "ParentId" int,
+    "Status" int,
+    "IsSettle" boolean NOT NULL DEFAULT false,
+    "RejectReason" text,
+    "MakerId" bigint,
+    "CheckerId" bigint,
+    "UpdateDate" timestamp,
+    "AMSId" bigint
+);
+
+CREATE TABLE "ApprovalBatchDetail" (
+    "Id" serial PRIMARY KEY,
+    "BatchId" int,
+    "AMSTransactionId" bigint,
+    "StatusId" int
+);
+
+CREATE TABLE "AggAMSTransactions" (
+    "Id" bigserial PRIMARY KEY,
+    "BatchId" bigint,
+    "MerchantRefId" bigint,
+    "Amount" bigint,
+    "IsSettled" boolean NOT NULL DEFAULT false,
+    "IsSuspect" boolean NOT NULL DEFAULT false,
+    "WithdrawalAMSId" bigint
+);
+
+CREATE TABLE "AMSBalance" (
+    "AMSBalanceId" bigserial PRIMARY KEY,
+    "MerchantRefId" bigint,
+    "Balance" bigint
+);
+
+CREATE TABLE "ShadowBalance" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" bigint,
+    "CurrentBalance" bigint
+);
+
+CREATE TABLE "AMSBalanceAudit" (
+    "Id" bigserial PRIMARY KEY,
+    "AMSBalanceId" bigint,
+    "CreateDate" timestamp,
+    "AuditMessage" text
+);
+
+CREATE TABLE "ShadowBalanceAudit" (
+    "Id" bigserial PRIMARY KEY,
+    "MerchantRefId" bigint,
+    "OriginalTrxnId" bigint,
+    "CreateDate" timestamp,
+    "AuditMessage" text
+);
+
+CREATE TABLE "AMSTransactionsAudit" (
+    "Id" bigserial PRIMARY KEY,
+    "AMSTxnID" bigint,
+    "TrxnId" bigint,
+    "CreateDateTime" timestamp,
+    "AuditMessage" text
+);
+
+CREATE TABLE "UserProfile" (
+    "UserId" bigserial PRIMARY KEY,
+    "UserName" text,
+    "MerchantRefId" bigint
+);
+
+CREATE TABLE "SendEmailLogs" (
+    "Id" bigserial PRIMARY KEY,
+    "Email" text,
+    "TxnId" bigint,
+    "RequestDateTime" timestamp
+);
+
+CREATE TABLE "Dispute" (
+    "Id" bigserial PRIMARY KEY,
+    "TransactionId" bigint,
+    "Reason" text,
+    "CreateDate" timestamp
+);
+

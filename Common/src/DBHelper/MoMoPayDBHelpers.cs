@@ -63,17 +63,26 @@ namespace SOLRANEX.DBHelper
     {
         public static AMSTransactions GetAMSTransaction(long id)
         {
-            return Db.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"Id\" = @id", new { id });
+            return Db.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"AMSTransactionId\" = @id", new { id });
         }
 
         public static AMSTransactions GetAMSTransactionByTxnId(long txnId)
         {
-            return Db.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"TxnId\" = @txnId AND NOT \"IsWithdrawal\" ORDER BY \"Id\" LIMIT 1", new { txnId });
+            return Db.QueryFirst<AMSTransactions>("SELECT * FROM \"AMSTransactions\" WHERE \"TxnId\" = @txnId AND NOT \"IsWithdrawal\" ORDER BY \"AMSTransactionId\" LIMIT 1", new { txnId });
+        }
+
+        /// <summary>
+        /// Sets the settled and suspected flags of the batch's AMS transactions and returns them.
+        /// </summary>
+        public static List<AMSTransactions> UpdateAMSTransactionListByBatchId(long batchId, bool isSettled, bool isSuspect, DateTime? suspectDate)
+        {
+            return Db.Query<AMSTransactions>("UPDATE \"AMSTransactions\" a SET \"IsSettled\" = @isSettled, \"IsSuspect\" = @isSuspect, \"SuspectDate\" = @suspectDate, \"BatchId\" = @batchId, \"UpdateDateTime\" = now()"
+                + " FROM \"ApprovalBatchDetail\" d WHERE d.\"BatchId\" = @batchId AND a.\"AMSTransactionId\" = d.\"AMSTransactionId\" RETURNING a.*", new { batchId, isSettled, isSuspect, suspectDate });
         }
 
         public static long SaveAMSTransaction(AMSTransactions transaction)
         {
-            return Db.Save<AMSTransactions, long>(transaction, "Id");
+            return Db.Save<AMSTransactions, long>(transaction, "AMSTransactionId");
         }
     }
 
@@ -139,6 +148,16 @@ namespace SOLRANEX.DBHelper
 
     public static class MomoPayRefundTxnDetailsDbHelper
     {
+        /// <summary>
+        /// One page (DisplayStart, DisplayLength; 0 for all) of the refund details of a master
+        /// transaction and of a transaction, when given.
+        /// </summary>
+        public static List<MomoPayRefundTxnDetails> GetAllMomoPayRefundTxnsDetails(GetAllMomoPayRefundTxnsDetailsModel model)
+        {
+            return Db.Query<MomoPayRefundTxnDetails>("SELECT * FROM \"MomoPayRefundTxnDetails\" WHERE (@MasterTransactionId IS NULL OR \"MasterTransactionId\" = @MasterTransactionId)"
+                + " AND (@TransactionId IS NULL OR \"TransactionId\" = @TransactionId) ORDER BY \"Id\" OFFSET @DisplayStart LIMIT NULLIF(@DisplayLength, 0)", model);
+        }
+
         public static long SaveMomoPayRefundTxnDetails(MomoPayRefundTxnDetails details)
         {
             return Db.Save<MomoPayRefundTxnDetails, long>(details, "Id");

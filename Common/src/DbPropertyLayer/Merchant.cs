@@ -23,7 +23,7 @@ namespace Common.DbPropertyLayer
     public class Terminal
     {
         public int NodeId { get; set; }
-        public string TerminalId { get; set; }
+        public decimal TerminalId { get; set; }
         public long MerchantRefId { get; set; }
         public bool IsDefault { get; set; }
         public bool IsDigitalQR { get; set; }

@@ -22,7 +22,7 @@ namespace Common.DbPropertyLayer
     /// </summary>
     public class AMSTransactions
     {
-        public long Id { get; set; }
+        public long AMSTransactionId { get; set; }
         public long? TxnId { get; set; }
         public int TransactionTypeId { get; set; }
         public long? Amount { get; set; }
@@ -154,5 +154,13 @@ namespace Common.DbPropertyLayer
         public long MerchantRefId { get; set; }
         public long RefundTransactionAmount { get; set; }
         public Common.Constants.RefundRequestStatus Status { get; set; }
+    }
+
+    public class GetAllMomoPayRefundTxnsDetailsModel
+    {
+        public long? MasterTransactionId { get; set; }
+        public long? TransactionId { get; set; }
+        public int DisplayStart { get; set; }
+        public int DisplayLength { get; set; }
     }
 }
