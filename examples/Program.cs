@@ -105,6 +105,8 @@ namespace SOLRANEX.Example
                     return WaitForJobs(MoMoPayCallBackManager.PendingRequests);
                 case "callbacks":
                     FrameworkStartup.Start();
+                    foreach (var pending in MoMoPayCallBackManager.PendingRequests.Values)
+                        pending.RunTime = DateTime.Now;
                     MoMoPayCallBackManager.RunDueRequests();
                     return WaitForJobs(MoMoPayCallBackManager.PendingRequests);
                 case "sms":

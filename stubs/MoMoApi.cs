@@ -2,7 +2,8 @@
 // transfer (disbursement/v1_0/transfer) it is sent, by its X-Reference-Id, and answers their
 // status from that: FAILED when the payer's or payee's number ends in 0, else SUCCESSFUL; an
 // unknown reference is 404. When a request names an X-Callback-Url, the stand-in posts the
-// outcome ({externalId, status, financialTransactionId}) there a second later.
+// outcome ({externalId, status, financialTransactionId}) there a second later, as JSON, or as
+// the PayLink service's SOAP call MoMoPayCallBackURL when the URL ends in .svc.
 // bc-authorize gives an auth_req_id for a number (refused, 400, for a number ending in 0), the
 // token call turns a known auth_req_id into an access token, and the password-reset status
 // answers that token. basicuserinfo names the holder of a number (404 for one ending in 0).
@@ -97,8 +98,18 @@ namespace SOLRANEX.Stubs
             {
                 using (var client = new WebClient())
                 {
+                    string body = outcome.ToString(Formatting.None);
                     client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    try { client.UploadString(url, outcome.ToString(Formatting.None)); }
+                    if (url.EndsWith(".svc"))
+                    {
+                        client.Headers[HttpRequestHeader.ContentType] = "text/xml; charset=utf-8";
+                        client.Headers["SOAPAction"] = "\"http://tempuri.org/IPayLink/MoMoPayCallBackURL\"";
+                        body = "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><MoMoPayCallBackURL xmlns=\"http://tempuri.org/\">"
+                            + "<request xmlns:a=\"http://schemas.datacontract.org/2004/07/Common.Message.MoMoPayManagement\">"
+                            + string.Concat(outcome.Properties().Where(p => p.Name != "financialTransactionId").OrderBy(p => p.Name, StringComparer.Ordinal).Select(p => "<a:" + p.Name + ">" + System.Security.SecurityElement.Escape((string)p.Value) + "</a:" + p.Name + ">"))
+                            + "</request></MoMoPayCallBackURL></s:Body></s:Envelope>";
+                    }
+                    try { client.UploadString(url, body); }
                     catch (WebException ex) { Console.Error.WriteLine("callback to " + url + ": " + ex.Message); }
                 }
             });

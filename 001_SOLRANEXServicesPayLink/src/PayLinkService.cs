@@ -595,9 +595,9 @@ namespace SOLRANEX.Services.PayLink
             return res;
         }
 
-        public MoMoPayResetPasswordRes MoMoPayAuthorizeForResetPassword(MoMoPayResetPasswordReq request)
+        public GetMoMoPayResetPasswordRes MoMoPayAuthorizeForResetPassword(GetMoMoPayResetPasswordReq request)
         {
-            MoMoPayResetPasswordRes res = ExecuteOperation<MoMoPayAuthorizeForResetPasswordService, MoMoPayResetPasswordReq, MoMoPayResetPasswordRes>(request);
+            GetMoMoPayResetPasswordRes res = ExecuteOperation<MoMoPayAuthorizeForResetPassword, GetMoMoPayResetPasswordReq, GetMoMoPayResetPasswordRes>(request);
             return res;
         }
 
@@ -624,9 +624,9 @@ namespace SOLRANEX.Services.PayLink
             return res;
         }
 
-        public MoMoPayGetMerchantInfoRes MoMoPayGetMerchantInfo(MoMoPayGetMerchantInfoReq request)
+        public GetMoMoPayMerchantInfoRes MoMoPayGetMerchantInfo(GetMoMoPayMerchantInfoReq request)
         {
-            MoMoPayGetMerchantInfoRes res = ExecuteOperation<MoMoPayGetMerchantInfoService, MoMoPayGetMerchantInfoReq, MoMoPayGetMerchantInfoRes>(request);
+            GetMoMoPayMerchantInfoRes res = ExecuteOperation<GetMoMoPayMerchantInfo, GetMoMoPayMerchantInfoReq, GetMoMoPayMerchantInfoRes>(request);
             return res;
         }
 

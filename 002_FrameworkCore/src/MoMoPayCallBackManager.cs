@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Common.Constants;
@@ -42,7 +43,8 @@ namespace Framework.Core
     /// callback type names: the R2P status check, the OVA-to-merchant transfer check or the
     /// logistic transfer check. A check that is not settled yet asks for the request to run again
     /// later (ToReRunAgain); otherwise the request leaves the list. The MoMo callback runs its
-    /// request at once. Start takes up the pending callback requests of the database, due now.
+    /// request at once. Start takes up the pending callback requests of the database, due after the
+    /// re-run delay; a callback naming a request the list does not hold takes them up first.
     /// </summary>
     public static class MoMoPayCallBackManager
     {
@@ -65,7 +67,7 @@ namespace Framework.Core
             {
                 PendingRequests.TryAdd(request.IdGuid, new PendingRequest
                 {
-                    RunTime = DateTime.Now,
+                    RunTime = DateTime.Now.Add(ReRunDelay),
                     CallBackType = request.CallBackType,
                     CallBackStatus = request.CallBackStatus,
                     HostId = MWServer.Instance.HostsFactory.HostsList.FirstOrDefault(h => h.HostRefId == request.HostRefId)?.HostID ?? 0,
@@ -103,7 +105,10 @@ namespace Framework.Core
         /// </summary>
         public static void SetIsReturnCallBack(MoMoPayCallBackReq callBack)
         {
-            var pending = PendingRequests.FirstOrDefault(p => p.Key.ToString() == callBack.externalId || (callBack.auth_req_id != null && p.Value.AuthReqId == callBack.auth_req_id));
+            Func<KeyValuePair<Guid, PendingRequest>, bool> named = p => p.Key.ToString() == callBack.externalId || (callBack.auth_req_id != null && p.Value.AuthReqId == callBack.auth_req_id);
+            if (!PendingRequests.Any(named))
+                LoadPendingRequests();
+            var pending = PendingRequests.FirstOrDefault(named);
             if (pending.Value == null)
                 return;
             pending.Value.IsReturnCallBack = true;

@@ -1,10 +1,10 @@
 namespace Common.Message.CubeMessages.PayLink
 {
-    public abstract class PayLinkRequestBase
+    public class PayLinkRequestBase
     {
     }
 
-    public abstract class PayLinkResponseBase
+    public class PayLinkResponseBase
     {
         public bool Success { get; set; }
         public string Message { get; set; }

@@ -1,0 +1,1 @@
+<%@ Application Inherits="SOLRANEX.Services.PayLink.Global" Language="C#" %>
