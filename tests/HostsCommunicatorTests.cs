@@ -9,6 +9,7 @@ using Common.Message.IntegrationMessages.FDSoap;
 using Common.Message.IntegrationMessages.PayInterface;
 using Common.Message.IntegrationMessages.PWMS;
 using Newtonsoft.Json.Linq;
+using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference;
 using SOLRANEX.ISOEngine;
@@ -106,14 +107,14 @@ namespace SOLRANEX.Tests
         public void PwmsReplyIsDeserializedAndANon200AnswerGivesDefaultAndALogLine()
         {
             var qr = PWMSCommunicator.Instance.SendRequest<PWMSGenerateQRRes>(new PWMSGenerateQRReq { Amount = 12.5m, MerchantId = "700100", TerminalId = "T7" }, PWMSCommunicatorActions.GenerateQR, CUBELang.en);
-            long lastLog = StandInsFixture.Scalar<long>("SELECT COALESCE(MAX(\"Id\"), 0) FROM \"MessageLog\"");
+            long lastLog = Db.Scalar<long>("SELECT COALESCE(MAX(\"Id\"), 0) FROM \"MessageLog\"");
             var refused = PWMSCommunicator.Instance.SendRequest<PWMSGenerateQRRes>(new PWMSGenerateQRReq { MerchantId = "700100" }, PWMSCommunicatorActions.GenerateQR, CUBELang.en);
 
             Assert.StartsWith("000201", qr.ISOQR);
             Assert.Contains("700100", qr.ISOQR);
             Assert.True(qr.TxnId > 0);
             Assert.Null(refused);
-            Assert.StartsWith("PWMS Response:", StandInsFixture.Scalar<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Id\" > @lastLog ORDER BY \"Id\" DESC LIMIT 1", new { lastLog }));
+            Assert.StartsWith("PWMS Response:", Db.Scalar<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Id\" > @lastLog ORDER BY \"Id\" DESC LIMIT 1", new { lastLog }));
         }
 
         [Fact]

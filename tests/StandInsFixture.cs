@@ -1,8 +1,5 @@
 using System;
-using System.Data;
-using Dapper;
 using Framework.Core;
-using SOLRANEX.DBHelper;
 using SOLRANEX.Stubs;
 using Xunit;
 
@@ -19,12 +16,6 @@ namespace SOLRANEX.Tests
             try { StandIns.StartAll(); }
             catch (Exception) { }
             FrameworkStartup.UseJobStorage();
-        }
-
-        public static T Scalar<T>(string sql, object parameters = null)
-        {
-            using (IDbConnection db = Db.Open())
-                return db.ExecuteScalar<T>(sql, parameters);
         }
     }
 
