@@ -21,6 +21,11 @@ namespace SOLRANEX.DBHelper
             return Db.Save<SMSLog, long>(log, "Id");
         }
 
+        public static void SaveSMSResponse(long id, string response)
+        {
+            Db.Execute("UPDATE \"SMSLog\" SET \"Response\" = @response, \"ResponseDateTime\" = @now WHERE \"Id\" = @id", new { id, response, now = System.DateTime.Now });
+        }
+
         public static long SaveCommunicationLog(CommunicationLog log)
         {
             return Db.Save<CommunicationLog, long>(log, "Id");

@@ -30,7 +30,7 @@ namespace Framework.Manager
         {
             if (requestLogId == 0)
                 return LogDBHelper.SaveSMSLog(new SMSLog { SMSAPIType = (int)apiType, MobileNumber = mobileNumber, Message = message, BankId = bankId, RequestDateTime = DateTime.Now });
-            Db.Execute("UPDATE \"SMSLog\" SET \"Response\" = @response, \"ResponseDateTime\" = @now WHERE \"Id\" = @requestLogId", new { response, now = DateTime.Now, requestLogId });
+            LogDBHelper.SaveSMSResponse(requestLogId, response);
             return requestLogId;
         }
 
