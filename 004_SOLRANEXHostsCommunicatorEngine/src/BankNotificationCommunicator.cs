@@ -1,4 +1,3 @@
-using System;
 using Common.Message.IntegrationMessages;
 using Common.Message.IntegrationMessages.BankNotificationManagement;
 using Newtonsoft.Json;
@@ -14,40 +13,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
     {
         public override ExternalResponseBase SendMessage(ExternalRequestBase Message, AdditionalConfigurations additionalConfigurations)
         {
-            var request = new RestRequest(Method.POST) { Timeout = ConnectionTimeout };
+            var request = new RestRequest(Method.POST);
             request.AddParameter("application/json", JsonConvert.SerializeObject(Message), ParameterType.RequestBody);
-            var response = new RestClient(ServerIP).Execute(request);
-            if (response.ResponseStatus != ResponseStatus.Completed)
-            {
-                LogException(response.ErrorException ?? new Exception(response.ErrorMessage));
-                return null;
-            }
-            return JsonConvert.DeserializeObject<SendBankNotificationRes>(response.Content);
-        }
-
-        public override ExternalResponseBase SendMessage(ExternalRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override ExternalUPGResponseBase SendMessage(ExternalUPGRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override ExternalResponseBase SendMessageOnConnected(ExternalRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Connect()
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Disconnect()
-        {
-            throw new NotImplementedException();
+            var response = ExecuteHttp(request);
+            return response == null ? null : JsonConvert.DeserializeObject<SendBankNotificationRes>(response.Content);
         }
     }
 }

@@ -25,7 +25,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             var notification = additionalConfigurations as MOMOPayNotificationConfigurations;
             var (method, path, body) = notification == null ? Route(configurations, message)
                 : (Method.POST, notification.NotificationType == MOMOPayNotificationConstants.MOMOPayNotificationType.OperationalNotification ? "notification/v1_0/sms" : "notification/v2_0/sms", (object)message);
-            var request = new RestRequest(path, method) { Timeout = ConnectionTimeout };
+            var request = new RestRequest(path, method);
             if (!string.IsNullOrEmpty(configurations.MerchantToken))
                 request.AddHeader("Authorization", "Bearer " + configurations.MerchantToken);
             else
@@ -39,13 +39,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
             if (body != null)
                 request.AddParameter("application/json", JsonConvert.SerializeObject(body), ParameterType.RequestBody);
 
-            var response = new RestClient(ServerIP).Execute(request);
-            if (response.ResponseStatus != ResponseStatus.Completed)
-            {
-                LogException(response.ErrorException ?? new Exception(response.ErrorMessage));
-                return null;
-            }
-            return new MOMOPayExternalRes { ResponseCode = response.StatusCode, ResponseStr = response.Content };
+            var response = ExecuteHttp(request);
+            return response == null ? null : new MOMOPayExternalRes { ResponseCode = response.StatusCode, ResponseStr = response.Content };
         }
 
         private static (Method, string, object) Route(MOMOPayConfigurations configurations, ExternalRequestBase message)
@@ -72,31 +67,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 default:
                     throw new NotSupportedException("MoMo transaction type " + configurations.TransactionType);
             }
-        }
-
-        public override ExternalResponseBase SendMessage(ExternalRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override ExternalUPGResponseBase SendMessage(ExternalUPGRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override ExternalResponseBase SendMessageOnConnected(ExternalRequestBase Message)
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Connect()
-        {
-            throw new NotImplementedException();
-        }
-
-        public override bool Disconnect()
-        {
-            throw new NotImplementedException();
         }
     }
 }
