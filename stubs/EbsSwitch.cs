@@ -25,7 +25,6 @@ namespace SOLRANEX.Stubs
         };
 
         private static readonly int[] Echoed = { 2, 3, 4, 7, 11, 12, 13, 24, 37, 41, 42, 47, 48, 49 };
-        private static int _approvals;
 
         public static void Serve(Stream stream)
         {
@@ -44,10 +43,10 @@ namespace SOLRANEX.Stubs
 
             var reply = Echoed.Where(fields.ContainsKey).ToDictionary(f => f, f => fields[f]);
             string pan = fields.ContainsKey(2) ? ToHex(fields[2]).Substring(2, Convert.ToInt32(ToHex(fields[2]).Substring(0, 2))) : null;
-            bool approved = pan == null || StandIns.IsLuhnValid(pan);
-            if (approved)
-                reply[38] = Encoding.ASCII.GetBytes((++_approvals).ToString("D6"));
-            reply[39] = Encoding.ASCII.GetBytes(approved ? "00" : "14");
+            var (responseCode, approvalCode) = StandIns.Authorize(pan);
+            if (approvalCode != null)
+                reply[38] = Encoding.ASCII.GetBytes(approvalCode);
+            reply[39] = Encoding.ASCII.GetBytes(responseCode);
 
             var body = new List<byte>(new[] { tpdu[0], tpdu[3], tpdu[4], tpdu[1], tpdu[2] });
             int responseType = type + 10;

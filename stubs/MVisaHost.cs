@@ -25,7 +25,6 @@ namespace SOLRANEX.Stubs
         };
 
         private static readonly int[] NotEchoed = { 35, 52 };
-        private static int _approvals;
 
         public static void Serve(Stream stream)
         {
@@ -69,10 +68,10 @@ namespace SOLRANEX.Stubs
             }
 
             string pan = fields.ContainsKey(2) ? fields[2].Substring(2) : null;
-            bool approved = pan == null || StandIns.IsLuhnValid(pan);
+            var (responseCode, approvalCode) = StandIns.Authorize(pan);
             foreach (var f in NotEchoed) fields.Remove(f);
-            if (approved) fields[38] = (++_approvals).ToString("D6");
-            fields[39] = approved ? "00" : "14";
+            if (approvalCode != null) fields[38] = approvalCode;
+            fields[39] = responseCode;
 
             var bits = new int[fields.Keys.Max() > 64 ? 128 : 64];
             if (bits.Length == 128) bits[0] = 1;

@@ -91,6 +91,19 @@ namespace SOLRANEX.Stubs
             new Thread(() => { try { action(); } catch (Exception ex) { Console.Error.WriteLine(ex.Message); } }) { IsBackground = true }.Start();
         }
 
+        private static int _approvals;
+
+        /// <summary>
+        /// An ISO 8583 switch's answer to a card number: "14" when it fails the Luhn check, else
+        /// "00" with the next approval code (no card number is approved too).
+        /// </summary>
+        public static (string responseCode, string approvalCode) Authorize(string pan)
+        {
+            if (pan != null && !IsLuhnValid(pan))
+                return ("14", null);
+            return ("00", Interlocked.Increment(ref _approvals).ToString("D6"));
+        }
+
         /// <summary>
         /// The Luhn check digit test the card hosts use to tell a valid card number.
         /// </summary>
