@@ -1,4 +1,3 @@
-using Common.Constants;
 using Common.Message;
 using Common.Message.CubeMessages;
 using Common.Message.CubeMessages.PayLink;
@@ -8,21 +7,8 @@ using Common.Message.FinancialTransactions.Operation;
 using Common.Message.MoMoPayManagement;
 using Common.Message.MTNRefund;
 using Common.Message.PaylinkExchangeRateMessages;
-using Framework.Core;
-using Framework.PayLinkManagement;
-using Framework.PayLinkManagement.FinancialTransactions.Local;
-using Framework.PayLinkManagement.Providors.MTN;
 using Framework.PayLinkManagement.Providors.MTN.ApiModels;
-using Framework.Yalla5;
-using SOLRANEX.PayLinkManagement;
-using SOLRANEX.PayLinkManagement.ApplePay;
-using SOLRANEX.PayLinkManagement.Cube.BuildLbAnonymousDataService;
-using SOLRANEX.PayLinkManagement.Institution;
-using SOLRANEX.PayLinkManagement.MomoPay.MomppayNonSecure;
-using SOLRANEX.PayLinkManagement.Pwms;
-using SOLRANEX.Services.Interfaces.PayLink;
 using System.ServiceModel;
-using SOLRANEX.YallaBillManagement;
 
 namespace SOLRANEX.Services.Interfaces.PayLink
 {
