@@ -3,6 +3,8 @@
 //   ebs <host:port> <request hex>                         EBSCommunicator.SendMessage
 //   mvisa <host:port> <request> [<request> ...]           mVisaCommunicator.SendMessage; each ASCII
 //                                                         request gets its 2-byte length, all go in one write
+//   mvisa-refund <host:port> <request>                    mVisaCommunicator.SendMessageOnRefund, framed as above
+//                                                         and named by the request's field 11
 //   fdsoap <service url> <order id> <amount> <card>      FDSoapCommuincator.SendMessage
 //   pwms <GenerateQR request json>                        PWMSCommunicator.SendRequest
 //   payinterface <service> [<hmac>]                       PayInterfaceCommunicator.SendRequest
@@ -40,6 +42,7 @@ using Newtonsoft.Json.Linq;
 using SOLRANEX.Adapters;
 using SOLRANEX.HostsCommunicatorEngine;
 using SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference;
+using SOLRANEX.ISOEngine;
 using SOLRANEX.TransactionManagement;
 using SOLRANEX.Utilities;
 
@@ -73,10 +76,13 @@ namespace SOLRANEX.Example
                     ebs.ConnectionTimeout = ebs.ReadTimeout = ebs.WriteTimeout = 10000;
                     return ebs.SendMessage(new IsoMessageReq { MessageBuffer = HexConverter.StringToByteArray(args[2]) });
                 case "mvisa":
+                case "mvisa-refund":
                     var mVisa = mVisaCommunicator.Instance;
                     SetAddress(args[1], (ip, port) => { mVisa.ServerIP = ip; mVisa.ServerPort = port; });
                     mVisa.ConnectionTimeout = mVisa.ReadTimeout = mVisa.WriteTimeout = 10000;
                     var buffer = args.Skip(2).Select(Encoding.ASCII.GetBytes).SelectMany(m => new[] { (byte)(m.Length >> 8), (byte)m.Length }.Concat(m)).ToArray();
+                    if (args[0] == "mvisa-refund")
+                        return mVisa.SendMessageOnRefund(new IsoMessageReq { MessageBuffer = buffer }, MessageFactory.Instance.ParseMessage(Encoding.ASCII.GetBytes(args[2]), MessageFormat.MWIso, false).GetField(11));
                     return mVisa.SendMessage(new IsoMessageReq { MessageBuffer = buffer });
                 case "fdsoap":
                     var gateway = new FDSoapCommuincator { ServerIP = args[1], ConnectionTimeout = 10000 };

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Web.Services.Protocols;
 using System.Xml;
 using Common.Constants;
@@ -59,21 +61,58 @@ namespace SOLRANEX.Tests
             Assert.Equal("0210", reply.TypeStr);
         }
 
-        [Fact]
-        public void MVisaParsesEveryFramedReplyOfOneRead()
+        private static mVisaCommunicator MVisa()
         {
             var mVisa = mVisaCommunicator.Instance;
             mVisa.ServerIP = "127.0.0.1";
             mVisa.ServerPort = StandIns.MVisaPort;
             mVisa.ConnectionTimeout = mVisa.ReadTimeout = mVisa.WriteTimeout = 5000;
-            var requests = new[] { "4111111111111111", "4111111111111112" }
-                .Select(pan => Encoding.ASCII.GetBytes("02007020000000808000" + "16" + pan + "000000" + "000000005000" + "000001" + "TERM0001" + "818"))
-                .SelectMany(m => new[] { (byte)0, (byte)m.Length }.Concat(m)).ToArray();
+            return mVisa;
+        }
 
-            var replies = mVisa.SendMessage(new IsoMessageReq { MessageBuffer = requests });
+        /// <summary>
+        /// 0200 requests for the card numbers, with field 11 the system trace audit number, each framed by its length.
+        /// </summary>
+        private static IsoMessageReq MVisaRequests(string stan, params string[] pans)
+        {
+            return new IsoMessageReq
+            {
+                MessageBuffer = pans.Select(pan => Encoding.ASCII.GetBytes("02007020000000808000" + "16" + pan + "000000" + "000000005000" + stan + "TERM0001" + "818"))
+                    .SelectMany(m => new[] { (byte)0, (byte)m.Length }.Concat(m)).ToArray()
+            };
+        }
+
+        [Fact]
+        public void MVisaParsesEveryFramedReplyOfOneRead()
+        {
+            var replies = MVisa().SendMessage(MVisaRequests("000001", "4111111111111111", "4111111111111112"));
 
             Assert.Equal(new[] { "00", "14" }, replies.Select(r => r.GetField(39)));
             Assert.All(replies, r => Assert.Equal("0210", r.TypeStr));
+        }
+
+        [Fact]
+        public void MVisaRefundGetsItsReplyFromTheReader()
+        {
+            var reply = MVisa().SendMessageOnRefund(MVisaRequests("100001", "4111111111111111"), "100001");
+
+            Assert.Equal("0210", reply.TypeStr);
+            Assert.Equal("100001", reply.GetField(11));
+            Assert.Equal("00", reply.GetField(39));
+        }
+
+        [Fact]
+        public void MVisaRefundsInFlightAtOnceEachGetTheReplyWithTheirFieldEleven()
+        {
+            // The first refund sends nothing of its own; the second sends both requests, the first's last, so
+            // both wait when the host's one write with both replies comes in.
+            var first = Task.Run(() => MVisa().SendMessageOnRefund(new IsoMessageReq { MessageBuffer = new byte[0] }, "200001"));
+            SpinWait.SpinUntil(() => mVisaCommunicator.ManualResetEvents.ContainsKey("200001"));
+            var both = MVisaRequests("200002", "4111111111111111").MessageBuffer.Concat(MVisaRequests("200001", "4111111111111112").MessageBuffer).ToArray();
+            var second = MVisa().SendMessageOnRefund(new IsoMessageReq { MessageBuffer = both }, "200002");
+
+            Assert.Equal(new[] { "200001", "14" }, new[] { first.Result.GetField(11), first.Result.GetField(39) });
+            Assert.Equal(new[] { "200002", "00" }, new[] { second.GetField(11), second.GetField(39) });
         }
 
         [Fact]

@@ -45,6 +45,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public string ServerIP2 { get; set; }
 		private static mVisaCommunicator _instance;
         private static object _look = new object();
+        private static object _readerLook = new object();
+        private static bool _isReading;
 
 		private mVisaCommunicator()
 		{
@@ -110,6 +112,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             var manualResetEvent = new ManualResetEvent(false);
             ManualResetEvents.TryAdd(manualResetEventName, new ManualResetEventsAdditionalData { ManualResetEvent = manualResetEvent, IsoMessage = null });
             SendMessage(Message.MessageBuffer);
+            StartReader();
             manualResetEvent.WaitOne(TimeSpan.FromMilliseconds(ReadTimeout));
             bool found = false;
             var kvp = ManualResetEvents.FirstOrDefault(s => s.Key == manualResetEventName);
@@ -309,6 +312,58 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 CheckConnection();
             }
             return null;
+        }
+
+        /// <summary>
+        /// Starts the reader of the refunds' replies unless it runs.
+        /// </summary>
+        private void StartReader()
+        {
+            lock (_readerLook)
+            {
+                if (_isReading)
+                    return;
+                _isReading = true;
+            }
+            Task.Run(ReadRefundRepliesAsync);
+        }
+
+        /// <summary>
+        /// Reads while a refund waits for its reply (one with no reply yet), puts each reply on the event of the refund
+        /// that its field 11 names and signals it; a reply that names no waiting refund is logged and dropped.
+        /// </summary>
+        private async Task ReadRefundRepliesAsync()
+        {
+            List<IsoMessage> messagesList = new List<IsoMessage>();
+            while (true)
+            {
+                lock (_readerLook)
+                {
+                    _isReading = messagesList != null && IsFoundManualResetEvents() && ManualResetEvents.Values.Any(s => s.IsoMessage == null);
+                    if (!_isReading)
+                        return;
+                }
+                try
+                {
+                    messagesList = await ReadMessageAsync(CancellationToken.None);
+                }
+                catch (IOException)
+                {
+                    messagesList = null;
+                }
+                foreach (var isoMessage in messagesList ?? new List<IsoMessage>())
+                {
+                    string key = isoMessage.GetField(11);
+                    var manualResetEvent = GetManualResetEvent(key);
+                    if (manualResetEvent == null)
+                    {
+                        LogManager.LogMessage(string.Format("Dropped mVisa reply for no waiting refund: {0}", key), 3);
+                        continue;
+                    }
+                    SetIsoMessageToManualResetEvent(key, isoMessage);
+                    manualResetEvent.Set();
+                }
+            }
         }
 
         private List<IsoMessage> AfterReading(byte[] reponseBuffer, int revLen, MessageFormat msgFormat = MessageFormat.MWIso)
