@@ -13,7 +13,7 @@ namespace SOLRANEX.Stubs
 {
     public static class StandIns
     {
-        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105, MoMoPort = 9106, BankNotificationPort = 9107;
+        public const int EbsPort = 9101, MVisaPort = 9102, SoapGatewayPort = 9103, PwmsPort = 9104, PayInterfacePort = 9105, MoMoPort = 9106, BankNotificationPort = 9107, PushPort = 9108;
 
         private static readonly List<object> Started = new List<object>();
 
@@ -32,13 +32,14 @@ namespace SOLRANEX.Stubs
                 Started.Add(ServeHttp(PayInterfacePort, PayInterfaceService.Answer));
                 Started.Add(ServeHttp(MoMoPort, MoMoApi.Answer));
                 Started.Add(ServeHttp(BankNotificationPort, BankNotificationHost.Answer));
+                Started.Add(ServeHttp(PushPort, PushService.Answer));
             }
         }
 
         public static void Main()
         {
             StartAll();
-            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, BankNotificationPort);
+            Console.WriteLine("stand-ins listening on 127.0.0.1 ports {0}-{1}", EbsPort, PushPort);
             Thread.Sleep(Timeout.Infinite);
         }
 

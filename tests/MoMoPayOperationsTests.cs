@@ -177,7 +177,9 @@ namespace SOLRANEX.Tests
             callBack = MoMoData.CallBack(callBack.IdGuid);
             Assert.Equal((int)MomoPayCallbackStatus.Completed, callBack.CallBackStatus);
             Assert.Contains("PASSWORD_RESET", callBack.ResponseStr);
-            Assert.Equal(1, Db.Scalar<int>("SELECT COUNT(*) FROM \"MessageLog\" WHERE \"Message\" = @m", new { m = "Push notification to " + request.FBToken }));
+            // The push service's answer for the token, once: the second call finds the request completed.
+            var pushAnswers = Db.Query<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Message\" LIKE @m", new { m = "Push Notification Response for " + request.FBToken + ":%" });
+            Assert.Contains("\"success\":1,\"failure\":0,\"results\":[{\"message_id\":\"0:", Assert.Single(pushAnswers));
         }
     }
 }

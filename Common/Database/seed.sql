@@ -5,7 +5,9 @@ INSERT INTO "ConfParameter" ("Name", "Value") VALUES
     ('PayInterfaceServiceURL', 'http://127.0.0.1:9105'),
     ('PayInterfaceApiURL', 'http://127.0.0.1:9105'),
     ('MtnQrPayInterfaceServiceURL', 'http://127.0.0.1:9105'),
-    ('PayInterfaceApiEnabled', 'true');
+    ('PayInterfaceApiEnabled', 'true'),
+    ('PushNotificationServiceURL', 'http://127.0.0.1:9108/send'),
+    ('PushNotificationServerKey', 'solranex-push-server-key');
 
 INSERT INTO "Currency" ("Id", "Describtion", "DecimalPlace") VALUES
     (818, 'EGP', 2), (840, 'USD', 2), (938, 'SDG', 2), (400, 'JOD', 3);

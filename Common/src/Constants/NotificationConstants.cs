@@ -14,6 +14,15 @@ namespace Common.Constants
         Sms = 1
     }
 
+    public static class PushNotificationConstants
+    {
+        public const string PushNotificationServiceURL = "PushNotificationServiceURL";
+        public const string PushNotificationServerKey = "PushNotificationServerKey";
+        public const string Authorization = "Authorization";
+        public const string ServerKeyFormat = "key={0}";
+        public const string ApplicationJson = "application/json";
+    }
+
     public static class AccessKey
     {
         public const string SMS = "SMS";
