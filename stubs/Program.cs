@@ -1,6 +1,7 @@
 // Stand-ins for the outside payment hosts, each on its own 127.0.0.1 port (see README):
-// an ISO 8583 switch (EBS), an mVisa host, the SOAP card gateway, a PWMS service and a
-// PayInterface service.
+// an ISO 8583 switch (EBS), an mVisa host, the SOAP card gateway, a PWMS service, a
+// PayInterface service, the MoMo API (with its SMS API), a bank's notification host and the
+// push service.
 using System;
 using System.Collections.Generic;
 using System.IO;

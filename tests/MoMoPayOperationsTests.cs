@@ -102,13 +102,14 @@ namespace SOLRANEX.Tests
             var request = new SettleMerchantWithOVAReq { MerchantRefId = data.Merchant.MerchantRefId, TerminalNodeId = data.Terminal.NodeId, TransactionId = data.Transaction.ID, MerchantBalance = 5000, MerchantDebt = 2000 };
 
             new SettleMerchantWithOVAService().ExecuteOperation(request);
-            long enqueued = monitoring.EnqueuedCount("default");
             request.MerchantDebt = 7000;
             new SettleMerchantWithOVAService().ExecuteOperation(request);
 
-            Assert.Equal(-2000, Db.Scalar<long>("SELECT SUM(\"Amount\") FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\"", data.Merchant));
-            Assert.Equal(enqueued + 1, monitoring.EnqueuedCount("default"));
-            Assert.Equal("R2PMerchantToOVA", monitoring.EnqueuedJobs("default", 0, 1000).Last().Value.Job.Method.Name);
+            Assert.Equal(-2000, Db.Scalar<long>("SELECT SUM(\"Amount\") FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\" AND \"TransactionTypeId\" = 999", data.Merchant));
+            // One request to pay for this merchant among the queued jobs: the second call's.
+            var requestsToPay = monitoring.EnqueuedJobs("default", 0, (int)monitoring.EnqueuedCount("default"))
+                .Where(j => j.Value.Job?.Method.Name == "R2PMerchantToOVA" && Equals(j.Value.Job.Args[0], data.Merchant.MerchantRefId));
+            Assert.Equal(7000L, Assert.Single(requestsToPay).Value.Job.Args[5]);
         }
 
         [Fact]
@@ -134,17 +135,25 @@ namespace SOLRANEX.Tests
         {
             var data = new MoMoData("256773000007");
             var unreachable = new MoMoPayCommunicator { HostID = 9199, HostRefId = 9199, BankId = 9, MessageFormat = MessageFormat.MomoPayType, ServerIP = "http://127.0.0.1:9199/", ConnectionTimeout = 2000 };
-            if (!MWServer.Instance.HostsFactory.HostsList.Contains(unreachable))
-                MWServer.Instance.HostsFactory.HostsList.Add(unreachable);
+            MWServer.Instance.HostsFactory.HostsList.Add(unreachable);
             var id = Guid.NewGuid();
             MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(new MomoPayCallBackRequest { IdGuid = id, CallBackType = (long)CallBackType.TransferLogisticFees, CallBackStatus = (int)CallBackStatus.Pending, HostRefId = 9199, MerchantRefId = data.Merchant.MerchantRefId });
             MoMoPayCallBackManager.PendingRequests[id] = new PendingRequest { RunTime = DateTime.Now, CallBackType = (long)CallBackType.TransferLogisticFees };
 
-            MoMoPayCallBackManager.RunDueRequests();
+            try
+            {
+                MoMoPayCallBackManager.RunDueRequests();
 
-            Assert.Equal((int)CallBackStatus.Pending, MoMoData.CallBack(id).CallBackStatus);
-            Assert.True(MoMoPayCallBackManager.PendingRequests[id].RunTime > DateTime.Now);
-            MoMoPayCallBackManager.PendingRequests.TryRemove(id, out _);
+                Assert.Equal((int)CallBackStatus.Pending, MoMoData.CallBack(id).CallBackStatus);
+                Assert.True(MoMoPayCallBackManager.PendingRequests[id].RunTime > DateTime.Now);
+                // Put off by the check itself (ToReRunAgain), not by the manager's catch of an exception.
+                Assert.Equal(1, Db.Scalar<int>("SELECT COUNT(*) FROM \"MessageLog\" WHERE \"Message\" LIKE @m", new { m = "MoMo request " + id + " runs again at %" }));
+            }
+            finally
+            {
+                MoMoPayCallBackManager.PendingRequests.TryRemove(id, out _);
+                MWServer.Instance.HostsFactory.HostsList.Remove(unreachable);
+            }
         }
 
         [Fact]

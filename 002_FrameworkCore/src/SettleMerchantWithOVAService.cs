@@ -28,6 +28,7 @@ namespace Framework.Core
                 AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions
                 {
                     TxnId = request.TransactionId,
+                    TransactionTypeId = 999,
                     Amount = -request.MerchantDebt,
                     NetAmount = -request.MerchantDebt,
                     MerchantRefID = request.MerchantRefId,
