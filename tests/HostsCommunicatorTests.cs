@@ -102,7 +102,7 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
-        public void MVisaRefundsInFlightAtOnceEachGetTheReplyWithTheirFieldEleven()
+        public async Task MVisaRefundsInFlightAtOnceEachGetTheReplyWithTheirFieldEleven()
         {
             // The first refund sends nothing of its own; the second sends both requests, the first's last, so
             // both wait when the host's one write with both replies comes in.
@@ -111,7 +111,9 @@ namespace SOLRANEX.Tests
             var both = MVisaRequests("200002", "4111111111111111").MessageBuffer.Concat(MVisaRequests("200001", "4111111111111112").MessageBuffer).ToArray();
             var second = MVisa().SendMessageOnRefund(new IsoMessageReq { MessageBuffer = both }, "200002");
 
-            Assert.Equal(new[] { "200001", "14" }, new[] { first.Result.GetField(11), first.Result.GetField(39) });
+            var firstReply = await first;
+
+            Assert.Equal(new[] { "200001", "14" }, new[] { firstReply.GetField(11), firstReply.GetField(39) });
             Assert.Equal(new[] { "200002", "00" }, new[] { second.GetField(11), second.GetField(39) });
         }
 
