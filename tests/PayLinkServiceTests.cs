@@ -70,6 +70,8 @@ namespace SOLRANEX.Tests
 
             Assert.Equal(served.OrderBy(n => n), contract.OrderBy(n => n));
             Assert.Throws<NotImplementedException>(() => _service.Login(new Common.Message.LoginReq()));
+            // Its fault tells the caller of no exception's details.
+            Assert.False(typeof(PayLinkService).GetCustomAttribute<ServiceBehaviorAttribute>().IncludeExceptionDetailInFaults);
         }
     }
 }

@@ -28,7 +28,7 @@ using SOLRANEX.YallaBillManagement;
 
 namespace SOLRANEX.Services.PayLink
 {
-    [ServiceBehavior(IncludeExceptionDetailInFaults = true), AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]
+    [ServiceBehavior(IncludeExceptionDetailInFaults = false), AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Required)]
     public class PayLinkService : SOLRANEXServiceBase, IPayLink
     {
         public ExecuteTransactionRes ExecuteCardAuthorization(ExecuteTransactionReq request)
