@@ -25,12 +25,21 @@ namespace SOLRANEX.Tests
             Db.Save<Merchant, long>(Merchant, "MerchantRefId");
             Terminal = new Terminal { NodeId = (int)Merchant.MerchantRefId + 100000, TerminalId = 900000 + Merchant.MerchantRefId, MerchantRefId = Merchant.MerchantRefId, IsDefault = true, IsDigitalQR = true };
             Db.Execute("INSERT INTO \"Terminal\" (\"NodeId\", \"TerminalId\", \"MerchantRefId\", \"IsDefault\", \"IsDigitalQR\") VALUES (@NodeId, @TerminalId, @MerchantRefId, true, true)", Terminal);
-            Transaction = new Transaction { MerchantRefId = Merchant.MerchantRefId, TerminalNodeId = Terminal.NodeId, Amount = 10000, CurrencyId = 818, URN = "URN-T", DateTime = DateTime.Now };
-            TransactionDBHelper.SaveTransaction(Transaction);
-            AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions { TxnId = Transaction.ID, Amount = 10000, NetAmount = 9500, MerchantRefID = Merchant.MerchantRefId, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now });
-            MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(new MomoPayTransferAfterDeliveryStatus { TransactionId = Transaction.ID, MerchantRefId = Merchant.MerchantRefId, NetAmount = 9500 });
-            Settlement = new MomoPaySettelmentAfterDelivery { TransactionId = Transaction.ID, MerchantRefId = Merchant.MerchantRefId, DeliveryAmount = 9500, LogisticFeesAmount = 300, LogisticMobileNumber = "256772000002" };
+            Transaction = AddTransaction();
+        }
+
+        /// <summary>
+        /// Another such transaction of the merchant (Settlement becomes its settlement).
+        /// </summary>
+        public Transaction AddTransaction()
+        {
+            var transaction = new Transaction { MerchantRefId = Merchant.MerchantRefId, TerminalNodeId = Terminal.NodeId, Amount = 10000, CurrencyId = 818, URN = "URN-T", DateTime = DateTime.Now };
+            TransactionDBHelper.SaveTransaction(transaction);
+            AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions { TxnId = transaction.ID, Amount = 10000, NetAmount = 9500, MerchantRefID = Merchant.MerchantRefId, CreateDateTime = DateTime.Now, UpdateDateTime = DateTime.Now });
+            MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(new MomoPayTransferAfterDeliveryStatus { TransactionId = transaction.ID, MerchantRefId = Merchant.MerchantRefId, NetAmount = 9500 });
+            Settlement = new MomoPaySettelmentAfterDelivery { TransactionId = transaction.ID, MerchantRefId = Merchant.MerchantRefId, DeliveryAmount = 9500, LogisticFeesAmount = 300, LogisticMobileNumber = "256772000002" };
             MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(Settlement);
+            return transaction;
         }
 
         public static MomoPayCallBackRequest CallBack(Guid id)

@@ -33,10 +33,13 @@ namespace SOLRANEX.Tests
         {
             var merchant = new MoMoData("256773000001");
             var master = new MoMoData("256773000002", master: true);
+            var noAccount = new MoMoData("256773000012");
+            Db.Execute("UPDATE \"Merchant\" SET \"MomoPayAccountId\" = NULL WHERE \"MerchantRefId\" = @MerchantRefId", noAccount.Merchant);
             var operation = new AddAutoSettlementTxnService<AddAutoSettlementTransactionServiceReq, AddAutoSettlementTransactionServiceRes>();
 
             operation.ExecuteOperation(new AddAutoSettlementTransactionServiceReq { MerchantRefId = merchant.Merchant.MerchantRefId, TransactionId = merchant.Transaction.ID, MomoPayCommissionAmount = 150 });
             operation.ExecuteOperation(new AddAutoSettlementTransactionServiceReq { MerchantRefId = master.Merchant.MerchantRefId, TransactionId = master.Transaction.ID, MomoPayCommissionAmount = 150 });
+            operation.ExecuteOperation(new AddAutoSettlementTransactionServiceReq { MerchantRefId = noAccount.Merchant.MerchantRefId, TransactionId = noAccount.Transaction.ID });
 
             Assert.Equal(1, Db.Scalar<int>("SELECT COUNT(*) FROM \"MomoPayAutoSettelmentTransactions\" WHERE \"TransactionId\" = @ID AND \"SettelmentDate\" > now()", merchant.Transaction));
             Assert.Equal(150, MomoPayTransactionCommissionDbHelper.GetByTransactionId(merchant.Transaction.ID).CommissionAmount);
@@ -58,16 +61,26 @@ namespace SOLRANEX.Tests
             Assert.False(string.IsNullOrEmpty(callBack.AuthReqId));
             Assert.True(MoMoPayCallBackManager.PendingRequests.ContainsKey(callBack.IdGuid));
 
+            // A host that gives no reply: the refund's first stage fails.
+            var unreachable = new MoMoPayCommunicator { HostID = 9198, BankId = 8, MessageFormat = MessageFormat.ISO_TYPE_MoMoPay, ServerIP = "http://127.0.0.1:9199/", ConnectionTimeout = 2000 };
+            MWServer.Instance.HostsFactory.HostsList.Add(unreachable);
+            request.BankId = 8;
+            try { Assert.False(operation.ExecuteOperation(request).Sucess); }
+            finally { MWServer.Instance.HostsFactory.HostsList.Remove(unreachable); }
+
             request.TransactionId = -1;
             Assert.Throws<SOLRANEXBusinessException>(() => operation.ExecuteOperation(request));
             request.Merchant = new Merchant { MerchantRefId = data.Merchant.MerchantRefId, IsMoMoPay = false };
             Assert.Throws<SOLRANEXSystemException>(() => operation.ExecuteOperation(request));
         }
 
+        private const string Withdrawals = "SELECT \"TxnId\" FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\" ORDER BY 1";
+
         [Fact]
         public void RequestToPayAsksForTheDebtAndASuccessfulStatusSettlesIt()
         {
             var data = new MoMoData("256773000004");
+            var second = data.AddTransaction();
 
             var id = RequestToPay(data, 2000, 5000);
             MoMoPayCallBackManager.SetIsReturnCallBack(new MoMoPayCallBackReq { externalId = id.ToString(), status = "SUCCESSFUL" });
@@ -78,8 +91,10 @@ namespace SOLRANEX.Tests
             Assert.Equal((int)CallBackStatus.Completed, callBack.CallBackStatus);
             Assert.Contains("\"amount\":\"30\"", callBack.ResponseStr);
             Assert.False(MoMoPayCallBackManager.PendingRequests.ContainsKey(id));
-            Assert.Equal(3000, Db.Scalar<long>("SELECT \"Amount\" FROM \"Transaction\" WHERE \"MerchantRefId\" = @MerchantRefId AND \"ID\" <> @ID", new { data.Merchant.MerchantRefId, data.Transaction.ID }));
+            Assert.Equal(3000, Db.Scalar<long>("SELECT \"Amount\" FROM \"Transaction\" WHERE \"MerchantRefId\" = @MerchantRefId AND \"ID\" > @ID", new { data.Merchant.MerchantRefId, second.ID }));
             Assert.True(MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(data.Transaction.ID).IsSettled);
+            // Each held transfer's own AMS entry is withdrawn, once.
+            Assert.Equal(new[] { data.Transaction.ID, second.ID }, Db.Query<long>(Withdrawals, data.Merchant));
         }
 
         [Fact]
@@ -92,6 +107,7 @@ namespace SOLRANEX.Tests
 
             Assert.Equal((int)CallBackStatus.Failed, MoMoData.CallBack(id).CallBackStatus);
             Assert.Equal(-4000, Db.Scalar<long>("SELECT \"Amount\" FROM \"AMSTransactions\" WHERE \"MerchantRefID\" = @MerchantRefId AND \"IsWithdrawal\"", data.Merchant));
+            Assert.Equal((int)RefundTransactionStatus.SettledFromBalance, Db.Scalar<int>("SELECT \"Status\" FROM \"MomoPayRefundTxnDetails\" WHERE \"TransactionId\" = @ID AND \"Stage\" = 9", data.Transaction));
         }
 
         [Fact]
@@ -116,18 +132,23 @@ namespace SOLRANEX.Tests
         public void DeliveryAndLogisticTransfersAreCheckedAndCompleted()
         {
             var data = new MoMoData("256773000006");
+            var second = data.AddTransaction();
             var before = MoMoPayCallBackManager.PendingRequests.Keys.ToList();
 
             MomoPayShared.TransferDeliveryAmount(data.Settlement, MoMoHost.HostID, 9500);
             MomoPayShared.TransferLogisticFees(data.Settlement, MoMoHost.HostID, 300);
             var ids = MoMoPayCallBackManager.PendingRequests.Keys.Except(before).ToList();
+            // Both of the merchant's transfers are held under the delivery transfer.
+            Db.Execute("UPDATE \"MomoPayTransferAfterDeliveryStatus\" SET \"HoldRequestRefId\" = @id WHERE \"MerchantRefId\" = @MerchantRefId",
+                new { id = ids.Single(i => MoMoData.CallBack(i).CallBackType == (long)CallBackType.InitiateTransferToMerchant), data.Merchant.MerchantRefId });
             foreach (var id in ids)
                 MoMoPayCallBackManager.SetIsReturnCallBack(new MoMoPayCallBackReq { externalId = id.ToString() });
 
             var callBacks = ids.Select(MoMoData.CallBack).OrderBy(c => c.CallBackType).ToList();
             Assert.Equal(new[] { (long)CallBackType.InitiateTransferToMerchant, (long)CallBackType.TransferLogisticFees }, callBacks.Select(c => c.CallBackType));
             Assert.All(callBacks, c => Assert.Equal((int)CallBackStatus.Completed, c.CallBackStatus));
-            Assert.Equal(callBacks[0].IdGuid, MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(data.Transaction.ID).HoldRequestRefId);
+            Assert.Equal(callBacks[0].IdGuid, MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(second.ID).HoldRequestRefId);
+            Assert.Equal(new[] { data.Transaction.ID, second.ID }, Db.Query<long>(Withdrawals, data.Merchant));
         }
 
         [Fact]
@@ -180,8 +201,8 @@ namespace SOLRANEX.Tests
             var request = new GetMoMoPayResetPasswordReq { Id = callBack.IdGuid, HostId = MoMoHost.HostID, MobileNumber = "256773000009", auth_req_id = callBack.AuthReqId, FBToken = "token-" + callBack.IdGuid };
             MoMoPayCallBackManager.PendingRequests.TryRemove(callBack.IdGuid, out _);
 
-            new MoMoPayAuthorizeForResetPassword().ExecuteOperation(request);
-            new MoMoPayAuthorizeForResetPassword().ExecuteOperation(request);
+            Assert.True(new MoMoPayAuthorizeForResetPassword().ExecuteOperation(request).Success);
+            Assert.False(new MoMoPayAuthorizeForResetPassword().ExecuteOperation(request).Success);
 
             callBack = MoMoData.CallBack(callBack.IdGuid);
             Assert.Equal((int)MomoPayCallbackStatus.Completed, callBack.CallBackStatus);

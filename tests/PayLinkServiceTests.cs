@@ -40,7 +40,8 @@ namespace SOLRANEX.Tests
             var callBack = MoMoData.CallBack(Guid.Parse(authorized.ReferenceId));
             MoMoPayCallBackManager.PendingRequests.TryRemove(callBack.IdGuid, out _);
 
-            _service.MoMoPayAuthorizeForResetPassword(new GetMoMoPayResetPasswordReq { Id = callBack.IdGuid, HostId = 1, auth_req_id = callBack.AuthReqId });
+            // No redirect to a site other than the request's base URL (it has none here).
+            _service.MoMoPayAuthorizeForResetPassword(new GetMoMoPayResetPasswordReq { Id = callBack.IdGuid, HostId = 1, auth_req_id = callBack.AuthReqId, CallBackURL = "http://elsewhere.example/" });
             var info = _service.MoMoPayGetMerchantInfo(new GetMoMoPayMerchantInfoReq { MerchantRefId = data.Merchant.MerchantRefId });
 
             Assert.Equal((int)MomoPayCallbackStatus.Completed, MoMoData.CallBack(callBack.IdGuid).CallBackStatus);

@@ -21,7 +21,7 @@ namespace Framework.Core
             {
                 InternalRequest = JsonConvert.SerializeObject(requestParameter);
                 var merchant = MerchantDBHelper.GetMerchant(requestParameter.MerchantRefId, false);
-                var momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.Value);
+                var momoPayAccount = merchant.MomoPayAccountId.HasValue ? MomoPayAccountDbHelper.GetMomoPayAccount(merchant.MomoPayAccountId.Value) : null;
                 if (momoPayAccount != null && !momoPayAccount.IsMaster && merchant.BankId.HasValue && merchant.CategoryCodeId.HasValue)
                 {
                     var groupCategoryCode = GroupCategoryCodeDbHelper.GetGroupByBankIdAndCategoryCodeId(merchant.BankId.Value, merchant.CategoryCodeId.Value);

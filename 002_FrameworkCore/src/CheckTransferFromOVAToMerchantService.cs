@@ -123,7 +123,7 @@ namespace Framework.Core
                             
                             foreach(var transfer in transferList)
                             {
-                                var AMSTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                                var AMSTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(transfer.TransactionId);
                                 AMSTxn.IsSettled = true;
                                 AMSTransactionsDBHelper.SaveAMSTransaction(AMSTxn);
                                 AMSTransactions depositAmsTransaction = new AMSTransactions

@@ -81,6 +81,7 @@ namespace Framework.Core
             if (!res.Success)
             {
                 responseParameter.Success = false;
+                return;
             }
             var qrOrder = QROrderDBHelper.GetQROrder(res.TxnId);
             if (qrOrder == null || !qrOrder.PWMSTxnId.HasValue)

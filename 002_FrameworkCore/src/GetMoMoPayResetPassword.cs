@@ -6,6 +6,7 @@ using Framework.Manager;
 using Newtonsoft.Json;
 using SOLRANEX.DBHelper;
 using SOLRANEX.HostsCommunicatorEngine;
+using System;
 using System.Web;
 
 
@@ -57,9 +58,13 @@ namespace Framework.Core
                                         callbackRequest.CallBackStatus = (int)MomoPayCallbackStatus.Completed;
                                         callbackRequest.ResponseStr = momoPayResponse.ResponseStr;
                                         MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callbackRequest);
+                                        objRes.Success = true;
                                         if (!string.IsNullOrWhiteSpace(requestParameter.CallBackURL))
                                         {
-                                            HttpContext.Current.Response.Redirect(requestParameter.CallBackURL);
+                                            // Only to the site of the request's own base URL.
+                                            if (Uri.TryCreate(callbackRequest.BaseURL, UriKind.Absolute, out var baseUri) && Uri.TryCreate(baseUri, requestParameter.CallBackURL, out var callBackUri)
+                                                && callBackUri.GetLeftPart(UriPartial.Authority) == baseUri.GetLeftPart(UriPartial.Authority))
+                                                HttpContext.Current.Response.Redirect(callBackUri.AbsoluteUri);
                                         }
                                         else if (!string.IsNullOrWhiteSpace(requestParameter.FBToken))
                                         {

@@ -149,9 +149,9 @@ namespace Framework.Core
                                     });
                                     resTransaction.Status = (short)RefundTransactionStatus.PartiallySettled;
                                 }
-                                MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(resTransaction);
-                                responseObj.Success = SuccessEnum.Success;
                             }
+                            MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(resTransaction);
+                            responseObj.Success = SuccessEnum.Success;
 
                             InternalResponse = JsonConvert.SerializeObject(responseObj);
                             SaveCommunicationLogsAndExceptionLogs(communicationObj, out currCommunicationLogId);
@@ -185,7 +185,7 @@ namespace Framework.Core
                         foreach (var merchantTransferRequest1 in merchantTransferRequests1)
                         {
 
-                            var transactionAMS = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                            var transactionAMS = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(merchantTransferRequest1.TransactionId);
                             transactionAMS.IsSettled = true;
                             _ = AMSTransactionsDBHelper.SaveAMSTransaction(transactionAMS);
                             var refundedTransation = new AMSTransactions()
@@ -226,8 +226,8 @@ namespace Framework.Core
                                 _ = BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, host.HostID, logisticAmount));
 
                                 var bankMerchant = MerchantDBHelper.GetBankCommissionMerchant(host.BankId.GetValueOrDefault());
-                                MomoPayAccount momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(bankMerchant.MomoPayAccountId.GetValueOrDefault());
-                                if (momoPayAccount.AllowTransferCommissionAmount)
+                                MomoPayAccount momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(bankMerchant?.MomoPayAccountId ?? 0);
+                                if (momoPayAccount?.AllowTransferCommissionAmount == true)
                                 {
                                     _ = BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, host.HostID));
                                 }

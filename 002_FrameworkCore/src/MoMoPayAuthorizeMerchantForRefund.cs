@@ -84,7 +84,7 @@ namespace Framework.Core
                 var response = host.SendMessage(null, momoPayConfigurations);
                 ExternalResponse = JsonConvert.SerializeObject(response);
                 var momoPayResponse = (MOMOPayExternalRes)response;
-                var resObj = JsonConvert.DeserializeObject<BC_AuthorizeRes>(momoPayResponse.ResponseStr);
+                var resObj = momoPayResponse?.ResponseCode == HttpStatusCode.Accepted ? JsonConvert.DeserializeObject<BC_AuthorizeRes>(momoPayResponse.ResponseStr) : null;
                 if (momoPayResponse == null || momoPayResponse.ResponseCode != HttpStatusCode.Accepted)
                 {
                     MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(new MomoPayRefundTxnDetails()
@@ -179,7 +179,7 @@ namespace Framework.Core
                 MerchantRefId = request?.Merchant?.MerchantRefId,
                 TerminalNodeId = request?.Terminal?.NodeId,
                 RequestDateTime = DateTime.Now.ToString(),
-                TransactionLogId = request.TransactionId,
+                TransactionLogId = request?.TransactionId,
             };
         }
     }

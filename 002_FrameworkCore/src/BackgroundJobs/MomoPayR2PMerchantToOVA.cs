@@ -107,7 +107,7 @@ namespace Framework.Core.BackgroundJobs
                     Amount = merchantDebt - merchantBalance,
                     MerchantTransferAfterDeliveryStatus = merchantTransferNonSettleRequests
                 };
-                var internalRequestJson = JsonConvert.SerializeObject(currInternalRequest);
+                InternalRequest = JsonConvert.SerializeObject(currInternalRequest);
                 #endregion
 
                 var momoPayAPIHost = MWServer.Instance.HostsFactory.HostsList.Where(s => s.MessageFormat == MessageFormat.MomoPayType).Where(s => s.BankId == merchant.BankId).FirstOrDefault();
@@ -263,7 +263,7 @@ namespace Framework.Core.BackgroundJobs
 
                 int? currMerchantRefId = logMerchantRefId;
                 int? currTerminalNodeId = logTerminalNodeId;
-                LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, (typeof(MomoPayR2PMerchantToOVA)).Name,
+                currCommunicationLogId = LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, (typeof(MomoPayR2PMerchantToOVA)).Name,
                     responseDescription);
                 #endregion
 

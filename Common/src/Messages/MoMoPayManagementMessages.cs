@@ -44,6 +44,7 @@ namespace Common.Message.MoMoPayManagement
 
     public class GetMoMoPayResetPasswordRes
     {
+        public bool Success { get; set; }
     }
 
     public class MoMoPayAuthorizeMerchantForRefundReq
