@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -50,6 +52,20 @@ namespace SOLRANEX.Tests
         }
 
         [Fact]
+        public void EbsReadsALongReplyWholeWithItsTrailingZeroBytesAndLogsNoCardData()
+        {
+            // Field 48 of 600 bytes, the last two zero: the reply is longer than a read of 512 bytes.
+            string field48 = string.Concat(Enumerable.Repeat("41", 598)) + "0000";
+            string message = "6000030000" + "0200" + "7020000000010000" + "153782822463100050" + "000000" + "000000010000" + "000123" + "0600" + field48;
+            long lastLog = Db.Scalar<long>("SELECT COALESCE(MAX(\"Id\"), 0) FROM \"MessageLog\"");
+
+            var reply = (IsoMessage)Ebs(StandIns.EbsPort).SendMessage(new IsoMessageReq { MessageBuffer = HexConverter.StringToByteArray((message.Length / 2).ToString("X4") + message) });
+
+            Assert.Equal(field48, reply.GetField(48));
+            Assert.DoesNotContain(Db.Query<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Id\" > @lastLog", new { lastLog }), m => m.Replace("-", "").Contains("378282246310005"));
+        }
+
+        [Fact]
         public void EbsUsesTheBackupHostWhenTheMainOneRefuses()
         {
             var ebs = Ebs(9199);
@@ -89,6 +105,41 @@ namespace SOLRANEX.Tests
 
             Assert.Equal(new[] { "00", "14" }, replies.Select(r => r.GetField(39)));
             Assert.All(replies, r => Assert.Equal("0210", r.TypeStr));
+        }
+
+        [Fact]
+        public void MVisaReadsAReplySplitOverTwoWritesAndLogsNoCardData()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            Task.Run(() =>
+            {
+                using (var client = listener.AcceptTcpClient())
+                {
+                    var stream = client.GetStream();
+                    var request = new byte[999];
+                    int read = stream.Read(request, 0, request.Length);
+                    var reply = Encoding.ASCII.GetBytes(MVisaHost.Answer(Encoding.ASCII.GetString(request, 2, read - 2)));
+                    var framed = new[] { (byte)0, (byte)reply.Length }.Concat(reply).ToArray();
+                    stream.Write(framed, 0, 10);
+                    Thread.Sleep(300);
+                    stream.Write(framed, 10, framed.Length - 10);
+                }
+            });
+            var mVisa = MVisa();
+            mVisa.ServerPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            mVisa.Disconnect();
+            long lastLog = Db.Scalar<long>("SELECT COALESCE(MAX(\"Id\"), 0) FROM \"MessageLog\"");
+            try
+            {
+                Assert.Equal("00", mVisa.SendMessage(MVisaRequests("000009", "4111111111111111")).Single().GetField(39));
+                Assert.DoesNotContain(Db.Query<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Id\" > @lastLog", new { lastLog }), m => m.Contains("4111111111111111"));
+            }
+            finally
+            {
+                mVisa.Disconnect();
+                listener.Stop();
+            }
         }
 
         [Fact]

@@ -43,21 +43,26 @@ namespace SOLRANEX.HostsCommunicatorEngine
         private static EBSCommunicator _instance;
 
         /// <summary>
-        /// Created lazily with no host settings; Configure supplies the values Connect and
+        /// Created lazily, once, with no host settings; Configure supplies the values Connect and
         /// ConnectToHost use.
         /// </summary>
         public static EBSCommunicator Instance
         {
             get
             {
-                if (_instance == null)
+                lock (_look)
                 {
-                    _instance = new EBSCommunicator();
+                    if (_instance == null)
+                    {
+                        _instance = new EBSCommunicator();
+                    }
                 }
                 return _instance;
             }
         }
         private static int TrialCount { get; set; } = 0;
+        private string _connectedHost;
+        private X509Certificate2 _clientCertificate;
 
         /// <summary>
         /// ServerIP2 and ServerPort2 are the backup host, tried only after the main host fails.
@@ -83,16 +88,19 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
         /// <summary>
         /// Any failure, including an IOException rethrown by ReadMessage, is logged here and
-        /// becomes a null response.
+        /// becomes a null response. Exchanges run one at a time over the shared connection.
         /// </summary>
         public override ExternalResponseBase SendMessage(ExternalRequestBase message)
         {
             try
             {
                 IsoMessageReq isoMessageRequest = (IsoMessageReq)message;
-                SendMessage(isoMessageRequest.MessageBuffer);
-                var receivedMessage = (ExternalResponseBase)ReadMessage(Common.Constants.MessageFormat.ISO);
-                return receivedMessage;
+                lock (_look)
+                {
+                    SendMessage(isoMessageRequest.MessageBuffer);
+                    var receivedMessage = (ExternalResponseBase)ReadMessage(Common.Constants.MessageFormat.ISO);
+                    return receivedMessage;
+                }
             }
             catch (Exception exc)
             {
@@ -101,8 +109,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
             return null;
         }
         /// <summary>
-        /// Each exchange uses its own connection. After one Read of up to 512 bytes, the stream and
-        /// socket are closed, so the next send reconnects through CheckConnection.
+        /// Each exchange uses its own connection. The reply, its 2-byte length and that many bytes,
+        /// is read whole; then the stream and socket are closed, so the next send reconnects
+        /// through CheckConnection.
         /// </summary>
         public ISOEngine.IsoMessage ReadMessage(Common.Constants.MessageFormat msgFormat = Common.Constants.MessageFormat.ISO)
         {
@@ -110,6 +119,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
             {
                 byte[] buffer = new byte[512];
                 int i = hostStream.Read(buffer, 0, buffer.Length);
+                int expected = i < 2 ? i : 2 + (buffer[0] << 8 | buffer[1]);
+                if (buffer.Length < expected) Array.Resize(ref buffer, expected);
+                for (int read = i; read > 0 && i < expected; i += read)
+                    read = hostStream.Read(buffer, i, expected - i);
                 if (hostStream != null) hostStream.Close();
                 Disconnect();
                 return AfterReading(buffer, i, msgFormat);
@@ -124,8 +137,9 @@ namespace SOLRANEX.HostsCommunicatorEngine
             }
             catch (Exception exc)
             {
+                LogManager.LogException(exc);
             }
-            // Errors other than IOException are swallowed and yield null.
+            // Errors other than IOException are logged and yield null.
             return null;
         }
 
@@ -178,16 +192,16 @@ namespace SOLRANEX.HostsCommunicatorEngine
             if (len == 0) return null;
             ISOEngine.IsoMessage message = null;
             string msgHex = null;
-            LogManager.LogMessage("BitConverter Read First : " + BitConverter.ToString(buffer), 13);
+            LogManager.LogMessage("BitConverter Read First : " + len + " bytes", 13);
             //replace -
-            msgHex = BitConverter.ToString(buffer).Replace("-", "").TrimEnd(new char[] { '0' });
+            msgHex = BitConverter.ToString(buffer, 0, len).Replace("-", "");
             if (!string.IsNullOrEmpty(msgHex))
             {
-                // Trimming can also remove the low '0' nibble of the last byte. Appending one '0'
-                // restores whole bytes: a last byte 0x30 trims to "3" and becomes "30" again.
+                // The hex of the bytes read is whole bytes already.
                 string localHex = msgHex.Count() % 2 == 0 ? msgHex : (msgHex + "0");
                 msgHex = localHex;
-                LogManager.LogMessage("EBS Messages Receive Res:" + msgHex, 13);
+                // Only the length, TPDU, type and bitmap: the fields hold card data.
+                LogManager.LogMessage("EBS Messages Receive Res:" + msgHex.Substring(0, Math.Min(34, msgHex.Length)), 13);
                 try
                 {
                     msgHex = RectifyResponse(msgHex);
@@ -338,13 +352,13 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     hostStream = networkStream;
                     // With TLS, hostStream becomes the SslStream over the socket. Only TLS 1.2 is
                     // offered and revocation is not checked. The name checked against the server
-                    // certificate is always ServerIP, even when the backup host was reached.
+                    // certificate is that of the host reached, the main or the backup.
                     if (IsSSLEnabled)
                     {
                         sslStream = new SslStream(networkStream, false, new RemoteCertificateValidationCallback(ValidateServerCertificate), new LocalCertificateSelectionCallback(Loadcert));
                         X509Certificate2Collection certCollection = new X509Certificate2Collection();
-                        certCollection.Add(new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet));
-                        sslStream.AuthenticateAsClient(ServerIP, certCollection, SslProtocols.Tls12, checkCertificateRevocation: false);
+                        certCollection.Add(ClientCertificate());
+                        sslStream.AuthenticateAsClient(_connectedHost, certCollection, SslProtocols.Tls12, checkCertificateRevocation: false);
                         hostStream = sslStream;
                     }
                 }
@@ -414,6 +428,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
                     }
                     _hostClient.EndConnect(result);
+                    _connectedHost = ServerIP;
 
                     rslt = RoutingResult.ConnectedToMasterHost;
                 }
@@ -433,6 +448,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         }
 
                         _hostClient.EndConnect(result);
+                        _connectedHost = ServerIP2;
                         rslt = RoutingResult.ConnectedToMasterHost;
                     }
                     else
@@ -463,12 +479,19 @@ namespace SOLRANEX.HostsCommunicatorEngine
         }
 
         /// <summary>
-        /// Supplies the client certificate during the handshake, loaded anew from the PFX bytes
-        /// each time.
+        /// Supplies the client certificate during the handshake.
         /// </summary>
         private X509Certificate2 Loadcert(object sender, string targetHost, X509CertificateCollection localCertificates, X509Certificate remoteCertificate, string[] acceptableIssuers)
         {
-            return new X509Certificate2(this.SSLCertData, this.SSLCertPassword, X509KeyStorageFlags.MachineKeySet);
+            return ClientCertificate();
+        }
+
+        /// <summary>
+        /// The client certificate, loaded from the PFX bytes once for every connection.
+        /// </summary>
+        private X509Certificate2 ClientCertificate()
+        {
+            return _clientCertificate ?? (_clientCertificate = new X509Certificate2(this.SSLCertData, this.SSLCertPassword, X509KeyStorageFlags.MachineKeySet));
         }
         /// <summary>
         /// Accepts the server only when chain and name checks report no policy errors.

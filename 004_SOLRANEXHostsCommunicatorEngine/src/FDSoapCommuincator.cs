@@ -35,10 +35,11 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			IPGApiOrderService iPGApiOrderService = new IPGApiOrderService();
 			SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderResponse iPGApiOrderResponse = null;
 			// The client certificate is attached only when both the PFX bytes and a non-blank
-			// password are set.
+			// password are set; it is disposed, with its key, when the call is over.
+			X509Certificate2 x509Certificate = null;
 			if (SSLCertData != null && !string.IsNullOrWhiteSpace(SSLCertPassword))
 			{
-				X509Certificate2 x509Certificate = new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet);
+				x509Certificate = new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet);
 				if (x509Certificate != null)
 				{
 					iPGApiOrderService.ClientCertificates.Add(x509Certificate);
@@ -83,6 +84,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			{
 				LogException(exc);
 				throw new SOLRANEXBusinessException("Invalid Response", exc);
+			}
+			finally
+			{
+				x509Certificate?.Dispose();
 			}
 			OrderRequestRes orderRequestRes = new OrderRequestRes();
 			orderRequestRes.Response = iPGApiOrderResponse;

@@ -47,6 +47,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
         private static object _look = new object();
         private static object _readerLook = new object();
         private static bool _isReading;
+        private string _connectedHost;
+        private X509Certificate2 _clientCertificate;
 
 		private mVisaCommunicator()
 		{
@@ -56,9 +58,12 @@ namespace SOLRANEX.HostsCommunicatorEngine
 		{
 			get
 			{
-				if (_instance == null)
+				lock (_look)
 				{
-					_instance = new mVisaCommunicator();
+					if (_instance == null)
+					{
+						_instance = new mVisaCommunicator();
+					}
 				}
 				return _instance;
 			}
@@ -131,8 +136,11 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 ManualResetEvents.TryRemove(manualResetEventName, out ManualResetEventsAdditionalData t);
                 return responseIsoMessage;
             }
-            else 
-            throw new SOLRANEXBusinessException("Issuer Not Responding");
+            else
+            {
+                RemoveFromManualResetEvents(manualResetEventName);
+                throw new SOLRANEXBusinessException("Issuer Not Responding");
+            }
         }
 
 		public bool Connect()
@@ -161,8 +169,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     {
                         secureStream = new SslStream(ns, false, new RemoteCertificateValidationCallback(ValidateServerCertificate), loadcert);
                         var certs = new X509Certificate2Collection();
-                        certs.Add(new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet));
-                        secureStream.AuthenticateAsClient(ServerIP, certs, SslProtocols.Tls12, false);
+                        certs.Add(ClientCertificate());
+                        secureStream.AuthenticateAsClient(_connectedHost, certs, SslProtocols.Tls12, false);
                         hostStream = secureStream;
                     }
                 }
@@ -179,7 +187,15 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
 		private X509Certificate2 loadcert(object sender, string targetHost, X509CertificateCollection localCertificates, X509Certificate remoteCertificate, string[] acceptableIssuers)
 		{
-			return new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet);
+			return ClientCertificate();
+		}
+
+		/// <summary>
+		/// The client certificate, loaded from the PFX bytes once for every connection.
+		/// </summary>
+		private X509Certificate2 ClientCertificate()
+		{
+			return _clientCertificate ?? (_clientCertificate = new X509Certificate2(SSLCertData, SSLCertPassword, X509KeyStorageFlags.MachineKeySet));
 		}
 
 		private static bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
@@ -234,9 +250,12 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			try
 			{
                 CheckConnection();
-				string message = System.Text.Encoding.ASCII.GetString(messageBuffer);
-                LogManager.LogMessage(string.Format("Outgoing Message: {0}", message), 3);
-				hostStream.Write(messageBuffer, 0, messageBuffer.Length);
+                // The length only: the message holds card data.
+                LogManager.LogMessage(string.Format("Outgoing Message: {0} bytes", messageBuffer.Length), 3);
+                lock (_look)
+                {
+                    hostStream.Write(messageBuffer, 0, messageBuffer.Length);
+                }
 			}
 			catch (IOException)
 			{
@@ -272,6 +291,11 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			{
                 var responseBytes = new byte[9999];
                 int responseLength = hostStream.Read(responseBytes, 0, responseBytes.Length);
+                for (int missing, read = responseLength; read > 0 && (missing = MissingLength(responseBytes, responseLength)) > 0; responseLength += read)
+                {
+                    if (responseLength + missing > responseBytes.Length) Array.Resize(ref responseBytes, responseLength + missing);
+                    read = hostStream.Read(responseBytes, responseLength, missing);
+                }
                 var messageBytes = new byte[responseLength];
                 Array.Copy(responseBytes, messageBytes, responseLength);
                 return AfterReading(messageBytes, responseLength, msgFormat);
@@ -296,6 +320,11 @@ namespace SOLRANEX.HostsCommunicatorEngine
             {
                 var responseBytes = new byte[9999];
                 int responseLength = await hostStream.ReadAsync(responseBytes, 0, responseBytes.Length, cancellationToken);
+                for (int missing, read = responseLength; read > 0 && (missing = MissingLength(responseBytes, responseLength)) > 0; responseLength += read)
+                {
+                    if (responseLength + missing > responseBytes.Length) Array.Resize(ref responseBytes, responseLength + missing);
+                    read = await hostStream.ReadAsync(responseBytes, responseLength, missing, cancellationToken);
+                }
                 var messageBytes = new byte[responseLength];
                 Array.Copy(responseBytes, messageBytes, responseLength);
                 return AfterReading(messageBytes, responseLength);
@@ -372,8 +401,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             if (revLen == 0){
                 return null;
             }
-            string strLog = System.Text.Encoding.ASCII.GetString(reponseBuffer);
-            LogManager.LogMessage(string.Format("Incoming Message: {0}", strLog), 3);
+            LogManager.LogMessage(string.Format("Incoming Message: {0} bytes", revLen), 3);
             var buffersList = GatAllISOResponses(reponseBuffer, revLen);
             foreach (var buffer in buffersList)
             {
@@ -388,6 +416,18 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 }
             }
             return messagesList;
+        }
+
+        /// <summary>
+        /// The bytes still to come of the last framed message read (its 2-byte length or its body);
+        /// 0 when every message read is whole.
+        /// </summary>
+        private static int MissingLength(byte[] isobytes, int readLen)
+        {
+            int i = 0;
+            while (i + 2 <= readLen)
+                i += 2 + (isobytes[i] << 8 | isobytes[i + 1]);
+            return i > readLen ? i - readLen : readLen - i;
         }
 
         private static List<byte[]> GatAllISOResponses(byte[] isobytes, int readLen)
@@ -469,6 +509,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     throw new SOLRANEXSystemException(MwServerConstants.ServerConnectionError);
                 }
                 hostClient.EndConnect(result);
+                _connectedHost = isMainServerIp ? ServerIP : ServerIP2;
                 connectStatus = RoutingResult.Succeeded;
             }
             catch (Exception Ex)
