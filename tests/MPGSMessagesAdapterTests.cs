@@ -68,6 +68,10 @@ namespace SOLRANEX.Tests
             Assert.Equal("TOKEN", pay.authentication._3ds.authenticationToken);
             Assert.Equal("2.2.0", pay.authentication._3ds2.protocolVersion);
             Assert.Null(pay.authentication._3ds1);
+            request.vpc_3DSenrolled = "Y";
+            request.vpc_3DSstatus = "A";
+            var enrolled = ((MPGSManualPayReq)Adapter(web: true, authCapture: false, enforce3DS: true).ConvertToExternalRequest(request, MessageFormat.MPGS)).authentication._3ds1;
+            Assert.Equal(("Y", "A"), (enrolled.veResEnrolled, enrolled.paResStatus));
         }
 
         [Fact]
@@ -100,9 +104,13 @@ namespace SOLRANEX.Tests
 
             Assert.Equal("AUTHORIZE", authorize.apiOperation);
             Assert.Equal("5123450000000008", authorize.sourceOfFunds.provided.card.number);
+            Assert.Equal(("123", null), (authorize.sourceOfFunds.provided.card.securityCode, authorize.sourceOfFunds.provided.card.sequenceNumber));
             Assert.Equal(("CAPTURE", "10.5", "EGP"), (captured.apiOperation, captured.transaction.amount, captured.transaction.currency));
             Assert.Equal(("REFUND", 10.5m), (refunded.apiOperation, refunded.transaction.amount));
             Assert.Equal(("VOID", "T-9"), (voided.apiOperation, voided.transaction.targetTransactionId));
+            // An approved capture fills the SMS of the sale.
+            capture.MobileNo = "249912345678";
+            Assert.Equal("249912345678", Adapter(web: true).GenerateSMSTemplate(capture, new ExecuteTransactionRes { ActionCode = "00" }, captured, null, 1).toMobileNumber);
         }
 
         [Fact]
@@ -123,6 +131,9 @@ namespace SOLRANEX.Tests
             Assert.Equal("SN-PAX-A920-0001", authorize.posTerminal.serialNumber);
             Assert.Equal("CARD/HOLDER", request.CardHolderName);
             Assert.True(request.SignatureRequired);
+            var contactless = Chip();
+            contactless.POSEntryMode = "071";
+            Assert.Equal("RFID_CHIP", ((MPGSEmvAuthReq)Adapter(web: false).ConvertToExternalRequest(contactless, MessageFormat.MPGS)).posTerminal.panEntryMode);
         }
 
         [Fact]

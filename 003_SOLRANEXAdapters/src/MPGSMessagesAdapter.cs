@@ -507,7 +507,7 @@ namespace SOLRANEX.Adapters
                     externalRequest.authentication._3ds1 = new MPGS3DSecure1()
                     {
                         veResEnrolled = request.vpc_3DSenrolled,
-                        paResStatus = request.vpc_3DSenrolled
+                        paResStatus = request.vpc_3DSstatus
                     };
                 }
                 if (!string.IsNullOrWhiteSpace(request.vpc_specificationVersion))
@@ -554,7 +554,7 @@ namespace SOLRANEX.Adapters
                                 year = request.DateExpiration.Substring(0, 2)
                             },
                             number = request.PAN,
-                            sequenceNumber = Convert.ToString(request.cvv2),
+                            securityCode = Convert.ToString(request.cvv2),
                         }
                     },
                     type = "CARD"
@@ -600,7 +600,7 @@ namespace SOLRANEX.Adapters
                         _3ds1 = new MPGS3DSecure1()
                         {
                             veResEnrolled = request.vpc_3DSenrolled,
-                            paResStatus = request.vpc_3DSenrolled
+                            paResStatus = request.vpc_3DSstatus
                         },
                         _3ds2 = new MPGS3DSecure2()
                         {
@@ -978,7 +978,7 @@ namespace SOLRANEX.Adapters
             SMSModel smsModel = new SMSModel();
             try
             {
-                var apiOperation = string.Empty;
+                var apiOperation = (string)exRequest?.GetType().GetProperty("apiOperation")?.GetValue(exRequest) ?? string.Empty;
                 var pan = string.Empty;
 
                 ExecuteTransactionRes response = inResponse;
@@ -1119,6 +1119,12 @@ namespace SOLRANEX.Adapters
 
                     case "052":
                         return Constants.MPGSConstants.PanEnteryCHIP;
+
+                    case "071":
+                        return Constants.MPGSConstants.PanEnteryRFIDCHIP;
+
+                    case "072":
+                        return Constants.MPGSConstants.PanEnteryRFIDCHIP;
 
                     default:
                         throw new SOLRANEXSystemException("POS Entery Mode is not found");

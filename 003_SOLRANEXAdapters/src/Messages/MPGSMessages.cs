@@ -116,6 +116,7 @@ namespace Common.Message.IntegrationMessages.MPGS
     {
         public mAuthExpiry expiry { get; set; }
         public string number { get; set; }
+        public string securityCode { get; set; }
         public string sequenceNumber { get; set; }
         public SourceOfFundsProvidedCardPin pin { get; set; }
     }

@@ -26,6 +26,7 @@ namespace Common.Constants
         public const string PanEnterySWIPE = "SWIPE";
         public const string PanEnteryCHIP = "CHIP";
         public const string PanEnteryCHIPFALLBACK = "CHIP_FALLBACK";
+        public const string PanEnteryRFIDCHIP = "RFID_CHIP";
         public const string posTerminalLocationON = "MERCHANT_TERMINAL_ON_PREMISES";
         public const string posTerminalLane = "1";
         public const string posTerminalAttened = "ATTENDED";
