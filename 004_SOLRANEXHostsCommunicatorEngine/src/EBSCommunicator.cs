@@ -50,11 +50,12 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
             get
             {
-                lock (_look)
+                if (_instance == null)
                 {
-                    if (_instance == null)
+                    lock (_look)
                     {
-                        _instance = new EBSCommunicator();
+                        if (_instance == null)
+                            _instance = new EBSCommunicator();
                     }
                 }
                 return _instance;

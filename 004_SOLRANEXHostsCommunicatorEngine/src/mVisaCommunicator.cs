@@ -58,11 +58,12 @@ namespace SOLRANEX.HostsCommunicatorEngine
 		{
 			get
 			{
-				lock (_look)
+				if (_instance == null)
 				{
-					if (_instance == null)
+					lock (_look)
 					{
-						_instance = new mVisaCommunicator();
+						if (_instance == null)
+							_instance = new mVisaCommunicator();
 					}
 				}
 				return _instance;
