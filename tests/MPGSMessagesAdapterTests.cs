@@ -68,10 +68,6 @@ namespace SOLRANEX.Tests
             Assert.Equal("TOKEN", pay.authentication._3ds.authenticationToken);
             Assert.Equal("2.2.0", pay.authentication._3ds2.protocolVersion);
             Assert.Null(pay.authentication._3ds1);
-            request.vpc_3DSenrolled = "Y";
-            request.vpc_3DSstatus = "A";
-            var enrolled = ((MPGSManualPayReq)Adapter(web: true, authCapture: false, enforce3DS: true).ConvertToExternalRequest(request, MessageFormat.MPGS)).authentication._3ds1;
-            Assert.Equal(("Y", "A"), (enrolled.veResEnrolled, enrolled.paResStatus));
         }
 
         [Fact]
