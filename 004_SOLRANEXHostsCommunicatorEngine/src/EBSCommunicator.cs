@@ -198,9 +198,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
             msgHex = BitConverter.ToString(buffer, 0, len).Replace("-", "");
             if (!string.IsNullOrEmpty(msgHex))
             {
-                // The hex of the bytes read is whole bytes already.
-                string localHex = msgHex.Count() % 2 == 0 ? msgHex : (msgHex + "0");
-                msgHex = localHex;
                 // Only the length, TPDU, type and bitmap: the fields hold card data.
                 LogManager.LogMessage("EBS Messages Receive Res:" + msgHex.Substring(0, Math.Min(34, msgHex.Length)), 13);
                 try
