@@ -978,7 +978,7 @@ namespace SOLRANEX.Adapters
             SMSModel smsModel = new SMSModel();
             try
             {
-                var apiOperation = (string)exRequest?.GetType().GetProperty("apiOperation")?.GetValue(exRequest) ?? string.Empty;
+                var apiOperation = (exRequest as MPGSOperationReq)?.apiOperation ?? string.Empty;
                 var pan = string.Empty;
 
                 ExecuteTransactionRes response = inResponse;

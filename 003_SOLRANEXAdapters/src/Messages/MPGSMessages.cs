@@ -4,16 +4,24 @@ using Newtonsoft.Json;
 // gateway name begins with a digit carry it in JsonProperty.
 namespace Common.Message.IntegrationMessages.MPGS
 {
-    public class MPGSRefundReq : ExternalRequestBase
+    /// <summary>
+    /// A gateway request that names its operation (PAY, AUTHORIZE, CAPTURE, REFUND, VOID), first
+    /// in its JSON.
+    /// </summary>
+    public abstract class MPGSOperationReq : ExternalRequestBase
     {
+        [JsonProperty(Order = -2)]
         public string apiOperation { get; set; }
+    }
+
+    public class MPGSRefundReq : MPGSOperationReq
+    {
         public RefundTransaction transaction { get; set; }
     }
     public class RefundTransaction { public decimal amount { get; set; } public string currency { get; set; } }
 
-    public class MPGSVoidReq : ExternalRequestBase
+    public class MPGSVoidReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public TransactionVoidReq transaction { get; set; }
     }
     public class TransactionVoidReq { public string targetTransactionId { get; set; } }
@@ -54,9 +62,8 @@ namespace Common.Message.IntegrationMessages.MPGS
     }
     public class _3DSecureACS { public string paRes { get; set; } }
 
-    public class MPGSManualPayReq : ExternalRequestBase
+    public class MPGSManualPayReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public MPGSPayOrder order { get; set; }
         public MPGSManualPaySourceOfFunds sourceOfFunds { get; set; }
         public MPGSPayTransaction transaction { get; set; }
@@ -101,9 +108,8 @@ namespace Common.Message.IntegrationMessages.MPGS
     public class MPGS3DSecure1 { public string veResEnrolled { get; set; } public string paResStatus { get; set; } }
     public class MPGS3DSecure2 { public string protocolVersion { get; set; } public string transactionStatus { get; set; } }
 
-    public class MPGSManualAuthReq : ExternalRequestBase
+    public class MPGSManualAuthReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public mAuthOrder order { get; set; }
         public mAuthSourceOfFunds sourceOfFunds { get; set; }
         public mAuthTransaction transaction { get; set; }
@@ -124,16 +130,14 @@ namespace Common.Message.IntegrationMessages.MPGS
     public class mAuthTransaction { public string source { get; set; } }
     public class SourceOfFundsProvidedCardPin { public string encryptionState { get; set; } public string keySerialNumber { get; set; } public string payload { get; set; } }
 
-    public class MPGSCaptureReq : ExternalRequestBase
+    public class MPGSCaptureReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public transaction transaction { get; set; }
     }
     public class transaction { public string amount { get; set; } public string currency { get; set; } }
 
-    public class MPGSEmvAuthReq : ExternalRequestBase
+    public class MPGSEmvAuthReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public Transaction transaction { get; set; }
         public Order order { get; set; }
         public PosTerminal posTerminal { get; set; }
@@ -189,9 +193,8 @@ namespace Common.Message.IntegrationMessages.MPGS
         public string Emv5F34 { get; set; }
     }
 
-    public class MPGSMagneticAuthReq : ExternalRequestBase
+    public class MPGSMagneticAuthReq : MPGSOperationReq
     {
-        public string apiOperation { get; set; }
         public Transaction transaction { get; set; }
         public Order order { get; set; }
         public SourceOfFundsMagneticReq sourceOfFunds { get; set; }
