@@ -5,7 +5,7 @@
 # Logs: /tmp/solranex-*.log.
 set -e
 ROOT=$(cd "$(dirname "$0")/.." && pwd)
-WEBROOT=$ROOT/001_SOLRANEXServicesPayLink
+WEBROOT=$ROOT/SOLRANEX.Services.PayLink
 dotnet build "$ROOT/SOLRANEX.sln" -v q -nologo >/tmp/solranex-build.log
 "$ROOT/scripts/db.sh"
 if ! pgrep -f SOLRANEX.Stubs.exe >/dev/null; then

@@ -280,7 +280,7 @@ CREATE TABLE "Host" (
     "CorrelationId" text
 );
 
--- Back-office tables (part 005).
+-- Back-office tables (SOLRANEX.TransactionManagement).
 CREATE TABLE "ApprovalBatch" (
     "ID" serial PRIMARY KEY,
     "ParentId" int,
