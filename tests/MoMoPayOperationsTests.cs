@@ -205,7 +205,7 @@ namespace SOLRANEX.Tests
             Assert.False(new MoMoPayAuthorizeForResetPassword().ExecuteOperation(request).Success);
 
             callBack = MoMoData.CallBack(callBack.IdGuid);
-            Assert.Equal((int)MomoPayCallbackStatus.Completed, callBack.CallBackStatus);
+            Assert.Equal((int)CallBackStatus.Completed, callBack.CallBackStatus);
             Assert.Contains("PASSWORD_RESET", callBack.ResponseStr);
             // The push service's answer for the token, once: the second call finds the request completed.
             var pushAnswers = Db.Query<string>("SELECT \"Message\" FROM \"MessageLog\" WHERE \"Message\" LIKE @m", new { m = "Push Notification Response for " + request.FBToken + ":%" });

@@ -44,7 +44,7 @@ namespace SOLRANEX.Tests
             _service.MoMoPayAuthorizeForResetPassword(new GetMoMoPayResetPasswordReq { Id = callBack.IdGuid, HostId = 1, auth_req_id = callBack.AuthReqId, CallBackURL = "http://elsewhere.example/" });
             var info = _service.MoMoPayGetMerchantInfo(new GetMoMoPayMerchantInfoReq { MerchantRefId = data.Merchant.MerchantRefId });
 
-            Assert.Equal((int)MomoPayCallbackStatus.Completed, MoMoData.CallBack(callBack.IdGuid).CallBackStatus);
+            Assert.Equal((int)CallBackStatus.Completed, MoMoData.CallBack(callBack.IdGuid).CallBackStatus);
             Assert.Equal("256776000001", info.FamilyName);
         }
 

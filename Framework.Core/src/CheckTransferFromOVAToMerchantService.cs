@@ -35,7 +35,7 @@ namespace Framework.Core
                 
                 var callBackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.ReferenceId);
 
-                if (callBackRequest != null && callBackRequest.CallBackType == 16 && callBackRequest.CallBackStatus == 1)
+                if (callBackRequest != null && callBackRequest.CallBackType == (long)CallBackType.InitiateTransferToMerchant && callBackRequest.CallBackStatus == (int)CallBackStatus.Pending)
                 {
                     host = (MWServer.Instance.HostsFactory.HostsList).FirstOrDefault(x => x.HostRefId == callBackRequest.HostRefId);
 
@@ -80,11 +80,11 @@ namespace Framework.Core
                             callBackRequest.IsProcessing = false;
                             if (hostResponse != null && (hostResponse.ResponseCode == HttpStatusCode.InternalServerError || hostResponse.ResponseCode == HttpStatusCode.BadRequest || hostResponse.ResponseCode == HttpStatusCode.NotFound))
                             {
-                                callBackRequest.CallBackStatus = 3;
+                                callBackRequest.CallBackStatus = (int)CallBackStatus.Failed;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
                                 PendingRequest now;
                                 MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.ReferenceId, out now);
-                                refundTransaction.Status = 2;
+                                refundTransaction.Status = (int)RefundTransactionStatus.Failed;
                                 MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);
                                 response.Success = SuccessEnum.Failed;
                                 InternalResponse = JsonConvert.SerializeObject(response);
@@ -95,9 +95,9 @@ namespace Framework.Core
                             {
                                 MoMoPayCallBackManager.ToReRunAgain(requestParameter.ReferenceId, MOMOPayConstants.MOMOPayTransactionType.CheckTransferDetails);
                                 
-                                callBackRequest.CallBackStatus = 1;
+                                callBackRequest.CallBackStatus = (int)CallBackStatus.Pending;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
-                                refundTransaction.Status = 3;
+                                refundTransaction.Status = (int)RefundTransactionStatus.Processing;
                                 MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);             
                                 response.Success = SuccessEnum.PartialSucceeded;
                                 InternalResponse = JsonConvert.SerializeObject(response);
@@ -108,7 +108,7 @@ namespace Framework.Core
                         else
                         {
                             callBackRequest.IsProcessing = false;
-                            callBackRequest.CallBackStatus = 2;
+                            callBackRequest.CallBackStatus = (int)CallBackStatus.Completed;
                             callBackRequest.ResponseStr = hostResponse.ResponseStr;
                             MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
 
@@ -129,7 +129,7 @@ namespace Framework.Core
                                 AMSTransactions depositAmsTransaction = new AMSTransactions
                                 {
                                     TxnId = AMSTxn.TxnId,
-                                    TransactionTypeId = 999,
+                                    TransactionTypeId = (int)TransactionTypeEnum.Withdrawal,
                                     Amount = AMSTxn.Amount * -1,
                                     CRDRType = 0,
                                     MDRCalcValue = 0,
@@ -150,7 +150,7 @@ namespace Framework.Core
 
                                 long depositAmsId = AMSTransactionsDBHelper.SaveAMSTransaction(depositAmsTransaction);
 
-                                transfer.HoldReason = 1;
+                                transfer.HoldReason = (int)MomoPayNonSettlementHoldReason.Other;
                                 transfer.IsSettled = true;
                                 transfer.SettlementTransactionId = bulkTransaction.ID;
                                 MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(transfer);
@@ -182,7 +182,7 @@ namespace Framework.Core
                             master.SettlementTransactionId = bulkTransaction.ID;
                             master.HoldRequestRefId       = requestParameter.ReferenceId;
                             MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(master);
-                            refundTransaction.Status = 1;
+                            refundTransaction.Status = (int)RefundTransactionStatus.Successful;
                             refundTransaction.TransactionId = bulkTransaction.ID;
 
 
@@ -190,8 +190,8 @@ namespace Framework.Core
                             MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);               
                             response.Success = SuccessEnum.Success;
                             var callbackList = MomoPayCallBackRequestDBHelper.GetCallBackRequestByMerchantRefId((long)merchant.MerchantRefId, null)
-                                .Where(x => x.CallBackType == 16 || x.CallBackType == 17)
-                                .Where(x => x.CallBackStatus == 1 || x.CallBackStatus == 4);
+                                .Where(x => x.CallBackType == (long)CallBackType.InitiateTransferToMerchant || x.CallBackType == (long)CallBackType.MerchantToOVA)
+                                .Where(x => x.CallBackStatus == (int)CallBackStatus.Pending || x.CallBackStatus == (int)CallBackStatus.Exceptioned);
 
                             if (callbackList == null || !callbackList.Any())
                             {

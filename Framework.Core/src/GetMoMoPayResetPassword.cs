@@ -24,7 +24,7 @@ namespace Framework.Core
 
             R objRes = new R();
             var callbackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.Id);
-            if (callbackRequest != null && callbackRequest.CallBackStatus == (int)MomoPayCallbackStatus.Sent)
+            if (callbackRequest != null && callbackRequest.CallBackStatus == (int)CallBackStatus.Pending)
             {
                 var host = MWServer.Instance.HostsFactory.GetHost(requestParameter.HostId);
                 if (host != null)
@@ -55,7 +55,7 @@ namespace Framework.Core
                                     momoPayResponse = (MOMOPayExternalRes)response;
                                     if (momoPayResponse != null && momoPayResponse.ResponseCode == System.Net.HttpStatusCode.OK && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr))
                                     {
-                                        callbackRequest.CallBackStatus = (int)MomoPayCallbackStatus.Completed;
+                                        callbackRequest.CallBackStatus = (int)CallBackStatus.Completed;
                                         callbackRequest.ResponseStr = momoPayResponse.ResponseStr;
                                         MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callbackRequest);
                                         objRes.Success = true;

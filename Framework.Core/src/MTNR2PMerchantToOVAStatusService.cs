@@ -128,7 +128,7 @@ namespace Framework.Core
                                     MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Pending;
                                     MomoPayCallBackRequest.IsProcessing = false;
                                     MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);
-                                    MoMoPayCallBackManager.ToReRunAgain(requestParameter.Id, 10);
+                                    MoMoPayCallBackManager.ToReRunAgain(requestParameter.Id, MOMOPayConstants.MOMOPayTransactionType.GetR2PStatus);
                                     resTransaction.Status = (short)RefundTransactionStatus.Processing;
                                 }
                                 else
@@ -191,7 +191,7 @@ namespace Framework.Core
                             var refundedTransation = new AMSTransactions()
                             {
                                 TxnId = transactionAMS.TxnId,
-                                TransactionTypeId = 999,
+                                TransactionTypeId = (int)TransactionTypeEnum.Withdrawal,
                                 Amount = (transactionAMS.Amount * -1),
                                 CRDRType = 0,
                                 MDRCalcValue = 0,
@@ -209,7 +209,7 @@ namespace Framework.Core
                                 ExternalReferenceId = getR2PStatusRes?.financialTransactionId
                             };
                             _ = AMSTransactionsDBHelper.SaveAMSTransaction(refundedTransation);
-                            merchantTransferRequest1.HoldReason = (int)MomoPayTransferAfterDeliveryStatusHoldingReason.Other;
+                            merchantTransferRequest1.HoldReason = (int)MomoPayNonSettlementHoldReason.Other;
                             merchantTransferRequest1.IsSettled = true;
                             merchantTransferRequest1.SettlementTransactionId = bulkTransaction.ID;
                             _ = MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(merchantTransferRequest1);

@@ -28,7 +28,7 @@ namespace Framework.Core
                 AMSTransactionsDBHelper.SaveAMSTransaction(new AMSTransactions
                 {
                     TxnId = request.TransactionId,
-                    TransactionTypeId = 999,
+                    TransactionTypeId = (int)TransactionTypeEnum.Withdrawal,
                     Amount = -request.MerchantDebt,
                     NetAmount = -request.MerchantDebt,
                     MerchantRefID = request.MerchantRefId,

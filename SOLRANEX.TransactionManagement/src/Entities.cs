@@ -129,9 +129,4 @@ namespace SOLRANEX.TransactionManagement
         Failed = 4,
         Invalid = 5
     }
-
-    public enum TransactionTypeEnum
-    {
-        Withdrawal = 999
-    }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SOLRANEX.DBHelper;
+using Common.Constants;
 using Common.Message.TransactionMessages;
 using Framework.Core;
 using Framework.Definitions;

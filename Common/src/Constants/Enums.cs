@@ -59,4 +59,9 @@ namespace Common.Constants
     {
         Inquiry
     }
+
+    public enum TransactionTypeEnum
+    {
+        Withdrawal = 999
+    }
 }

@@ -1,8 +1,5 @@
 namespace Common.Constants
 {
-    // Several enums name one value set: a callback type, a callback status or a refund status
-    // that one file writes and another reads. Their values agree.
-
     public enum CallBackType
     {
         GetRefundAccessToken = 1,
@@ -11,45 +8,12 @@ namespace Common.Constants
         TransferLogisticFees = 18
     }
 
-    public enum CallBackTypes
-    {
-        R2PMerchantToOVA = 17
-    }
-
-    public enum MomoPayCallBackTypes
-    {
-        R2PMerchantToOVA = 17
-    }
-
-    public enum MomoPayCallbackType
-    {
-        GetRefundAccessToken = 1
-    }
-
     public enum CallBackStatus
     {
         Pending = 1,
         Completed = 2,
         Failed = 3,
         Exceptioned = 4
-    }
-
-    public enum MomoPayCallBackStatus
-    {
-        Pending = 1
-    }
-
-    public enum MomoPayCallbackStatus
-    {
-        Sent = 1,
-        Completed = 2
-    }
-
-    public enum MomoPayRefundStatus
-    {
-        StageOne = 1,
-        Failed = 2,
-        Pending = 3
     }
 
     public enum RefundTransactionStatus
@@ -61,13 +25,10 @@ namespace Common.Constants
         PartiallySettled = 5
     }
 
-    public enum MomoPayRefundStage
-    {
-        OVAToMomopay = 8
-    }
-
     public enum RefundTransactionStage
     {
+        StageOne = 1,
+        OVAToMomopay = 8,
         CheckR2PFromMerchant2OVA = 9
     }
 
@@ -77,13 +38,9 @@ namespace Common.Constants
         Completed = 2
     }
 
-    public enum MomoPayTransferAfterDeliveryStatusHoldingReason
-    {
-        Other = 1
-    }
-
     public enum MomoPayNonSettlementHoldReason
     {
+        Other = 1,
         ConsecutiveSettlementFailed = 2
     }
 

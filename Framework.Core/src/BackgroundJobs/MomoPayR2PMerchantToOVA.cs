@@ -161,7 +161,7 @@ namespace Framework.Core.BackgroundJobs
                 #region Save to momopay Notification
                 var transactionDetails = new MomoPayRefundTxnDetails()
                 {
-                    Stage = (int)MomoPayRefundStage.OVAToMomopay,
+                    Stage = (int)RefundTransactionStage.OVAToMomopay,
                     MerchantRefId = merchant.MerchantRefId,
                     TerminalNodeId = terminal.NodeId,
                     TransactionAmount = amount,
@@ -172,19 +172,19 @@ namespace Framework.Core.BackgroundJobs
                 };
                 if (response == null || response.ResponseCode != HttpStatusCode.Accepted)
                 {
-                    transactionDetails.Status = (int)MomoPayRefundStatus.Failed;
+                    transactionDetails.Status = (int)RefundTransactionStatus.Failed;
                     MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(transactionDetails);
                     throw new SOLRANEXException(MwServerConstants.ErrorInReadingMessageFromServer);
                 }
 
-                transactionDetails.Status = (int)MomoPayRefundStatus.Pending;
+                transactionDetails.Status = (int)RefundTransactionStatus.Processing;
                 MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(transactionDetails);
 
                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(new MomoPayCallBackRequest()
                 {
                     IdGuid = momoPayRequestId,
-                    CallBackType = (long)CallBackTypes.R2PMerchantToOVA,
-                    CallBackStatus = (int)MomoPayCallBackStatus.Pending,
+                    CallBackType = (long)CallBackType.MerchantToOVA,
+                    CallBackStatus = (int)CallBackStatus.Pending,
                     MerchantRefId = merchant.MerchantRefId,
                     TerminalNodeId = terminal.NodeId,
                     MobileNumber = momoPayMerchantAccount.MomoPayMobileNumber,
@@ -201,8 +201,8 @@ namespace Framework.Core.BackgroundJobs
                 var request = new PendingRequest()
                 {
                     RunTime = DateTime.Now.AddMinutes(5),
-                    CallBackType = (long)MomoPayCallBackTypes.R2PMerchantToOVA,
-                    CallBackStatus = (int)MomoPayCallBackStatus.Pending,
+                    CallBackType = (long)CallBackType.MerchantToOVA,
+                    CallBackStatus = (int)CallBackStatus.Pending,
                     MerchantRefId = merchant.MerchantRefId,
                     TerminalNodeId = terminal.NodeId,
                     MobileNumber = momoPayMerchantAccount.MomoPayMobileNumber,

@@ -85,7 +85,7 @@ namespace Framework.Core.SMS
                         try
                         {
 
-                            if (host.MomoPaySMSVersion == 1) //sms version is 1
+                            if (host.MomoPaySMSVersion == (int)Version.V1)
                             {
                                 momoPayRequest = new MOMOPayNotificationExternalReq()
                                 {
@@ -96,7 +96,7 @@ namespace Framework.Core.SMS
                                 };
 
                             }
-                            else if (host.MomoPaySMSVersion == 2) // sms version is 2
+                            else if (host.MomoPaySMSVersion == (int)Version.V2)
                             {
                                 momoPayRequest = new MOMOPayNotificationV2ExternalReq()
                                 {
@@ -110,7 +110,7 @@ namespace Framework.Core.SMS
                             var messageAdapter = MessagesAdapter.CreateAdapter(host.MessageType, host.MessageFormat);
                             messageAdapter.AdditionalData = momoPayRequest;
 
-                            if (host.MomoPaySMSVersion == 1) //sms version is 1
+                            if (host.MomoPaySMSVersion == (int)Version.V1)
                             {
                                 messageAdapter.TransactionTypeId = 0; //from ova to sender : opt notification
                                 additionalConfigurations = new MOMOPayNotificationConfigurations()
@@ -119,7 +119,7 @@ namespace Framework.Core.SMS
                                 };
 
                             }
-                            else if (host.MomoPaySMSVersion == 2) // sms version is 2
+                            else if (host.MomoPaySMSVersion == (int)Version.V2)
                             {
                                 messageAdapter.TransactionTypeId = 1; //from erp to payer : transactoin notification
                                 var merchantData = MerchantDBHelper.GetMerchantByMerchantId(decimal.Parse(bankNotificationModel.MerchantId));
@@ -141,7 +141,7 @@ namespace Framework.Core.SMS
                                 var momoPayResponse = (SharedRes)externalResponse;
                                 responseCode = momoPayResponse?.ResponseCode?.ToString();
 
-                                if (host.MomoPaySMSVersion == 1) //sms version is 1
+                                if (host.MomoPaySMSVersion == (int)Version.V1)
                                 {
 
                                     if (momoPayResponse != null && momoPayResponse.ResponseCode == HttpStatusCode.OK && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr))
@@ -152,7 +152,7 @@ namespace Framework.Core.SMS
                                         return momoPayResponseResult != null && momoPayResponseResult.statusCode == "0000";
                                     }
                                 }
-                                else if (host.MomoPaySMSVersion == 2) // sms version is 2
+                                else if (host.MomoPaySMSVersion == (int)Version.V2)
                                 {
                                     if (momoPayResponse != null && momoPayResponse.ResponseCode == HttpStatusCode.Created && !string.IsNullOrWhiteSpace(momoPayResponse.ResponseStr))
                                     {
