@@ -39,7 +39,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
 
         }
-        private static object _look = new object();
+        private static object _lock = new object();
         private static EBSCommunicator _instance;
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             {
                 if (_instance == null)
                 {
-                    lock (_look)
+                    lock (_lock)
                     {
                         if (_instance == null)
                             _instance = new EBSCommunicator();
@@ -96,7 +96,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             try
             {
                 IsoMessageReq isoMessageRequest = (IsoMessageReq)message;
-                lock (_look)
+                lock (_lock)
                 {
                     SendMessage(isoMessageRequest.MessageBuffer);
                     var receivedMessage = (ExternalResponseBase)ReadMessage(Common.Constants.MessageFormat.ISO);
@@ -160,7 +160,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         /// </summary>
         public bool CheckConnection()
         {
-            lock (_look)
+            lock (_lock)
             {
                 if (!Isconnected)
                 {
@@ -172,7 +172,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         TrialCount++;
                         LogManager.LogMessage("EBS Start connecting", 13);
                         Connect();
-                        if (Isconnected && Isconnected) break;
+                        if (Isconnected) break;
                         LogManager.LogMessage("couldn't connect to EBS server, retrying after 5 sec.", 13);
                         Thread.Sleep((int)TimeSpan.FromSeconds(5).TotalMilliseconds);
                     }
@@ -396,17 +396,17 @@ namespace SOLRANEX.HostsCommunicatorEngine
         {
             RoutingResult rslt = RoutingResult.FailConnectingToAnyIP;
    
-            System.Net.IPHostEntry IPa = Dns.GetHostEntry(Dns.GetHostName());
+            IPHostEntry localMachineInfo = Dns.GetHostEntry(Dns.GetHostName());
             IPAddress ip=null;
             if (isMainServerIp)
             {
                 if (!string.IsNullOrEmpty(this.ServerIP))
-                    ip = IPa.AddressList.FirstOrDefault(a => a.ToString().StartsWith(ServerIP.Substring(0, ServerIP.IndexOf(".", ServerIP.IndexOf(".")))));
+                    ip = localMachineInfo.AddressList.FirstOrDefault(a => a.ToString().StartsWith(ServerIP.Substring(0, ServerIP.IndexOf(".", ServerIP.IndexOf(".")))));
             }
             else
             {
                 if (!string.IsNullOrEmpty(ServerIP2))
-                    ip = IPa.AddressList.FirstOrDefault(a => a.ToString().StartsWith(ServerIP2.Substring(0, ServerIP2.IndexOf(".", ServerIP2.IndexOf(".")))));
+                    ip = localMachineInfo.AddressList.FirstOrDefault(a => a.ToString().StartsWith(ServerIP2.Substring(0, ServerIP2.IndexOf(".", ServerIP2.IndexOf(".")))));
             }
             if (ip == null) ip = IPAddress.Any;
             IPEndPoint hostEP = new IPEndPoint(ip, 0);
@@ -418,7 +418,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 if (isMainServerIp)
                 {
                     var result = _hostClient.BeginConnect(ServerIP, ServerPort, null, null);
-                    var waitHandle = result.AsyncWaitHandle;
                     // BeginConnect with WaitOne enforces ConnectionTimeout in milliseconds.
                     if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(ConnectionTimeout), false))
                     {
@@ -435,10 +434,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     // With no backup IP or port, gives up without a second attempt.
                     if (ServerIP2 != null && ServerPort2 != null && ServerPort2 > 0)
                     {
-                        int tmpPort;
-                        int.TryParse(ServerPort2.ToString(), out tmpPort);
-                        var result = _hostClient.BeginConnect(ServerIP2, tmpPort, null, null);
-                        var waitHandle = result.AsyncWaitHandle;
+                        var result = _hostClient.BeginConnect(ServerIP2, ServerPort2.Value, null, null);
                         if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(ConnectionTimeout), false))
                         {
                             _hostClient.Close();

@@ -23,17 +23,17 @@ namespace SOLRANEX.HostsCommunicatorEngine
 		public override ExternalResponseBase SendMessage(ExternalRequestBase Message)
 		{
 			OrderRequestReq orderRequestReq = (OrderRequestReq)Message;
-			SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderRequest iPGApiOrderRequest = null;
+			IPGApiOrderRequest iPGApiOrderRequest = null;
 			if (orderRequestReq != null && orderRequestReq.Request != null)
 			{
-				iPGApiOrderRequest = (SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderRequest)orderRequestReq.Request;
+				iPGApiOrderRequest = orderRequestReq.Request;
 			}
 			// These ServicePointManager settings are process-wide and apply to every later HTTP
 			// call in the process.
 			ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 			ServicePointManager.Expect100Continue = false;
 			IPGApiOrderService iPGApiOrderService = new IPGApiOrderService();
-			SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderResponse iPGApiOrderResponse = null;
+			IPGApiOrderResponse iPGApiOrderResponse = null;
 			// The client certificate is attached only when both the PFX bytes and a non-blank
 			// password are set; it is disposed, with its key, when the call is over.
 			X509Certificate2 x509Certificate = null;
@@ -49,7 +49,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			iPGApiOrderService.Timeout = ConnectionTimeout;
 			NetworkCredential credentials = new NetworkCredential(APIUserId, APIUserPassword);
 			iPGApiOrderService.Credentials = credentials;
-			string text = null;
+			string responseXml = null;
 			try
 			{
 				iPGApiOrderResponse = iPGApiOrderService.IPGApiOrder(iPGApiOrderRequest);
@@ -60,16 +60,16 @@ namespace SOLRANEX.HostsCommunicatorEngine
 				// response with the raw detail XML in ResponseXML, which stays null on success.
 				if (soapException.Detail != null && !string.IsNullOrWhiteSpace(soapException.Detail.InnerXml))
 				{
-					text = soapException.Detail.InnerXml;
+					responseXml = soapException.Detail.InnerXml;
 					iPGApiOrderResponse = FillIPGApiOrderResponseFromSoapException(soapException);
 					LogException(soapException);
 					if (iPGApiOrderResponse == null)
 					{
-						if (!string.IsNullOrWhiteSpace(text))
+						if (!string.IsNullOrWhiteSpace(responseXml))
 						{
 							// Exceptions thrown inside this catch are not caught by the catch
 							// (Exception) below.
-							throw new SOLRANEXBusinessException(text, soapException);
+							throw new SOLRANEXBusinessException(responseXml, soapException);
 						}
 						throw new SOLRANEXBusinessException("Invalid Response", soapException);
 					}
@@ -91,7 +91,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			}
 			OrderRequestRes orderRequestRes = new OrderRequestRes();
 			orderRequestRes.Response = iPGApiOrderResponse;
-			orderRequestRes.ResponseXML = text;
+			orderRequestRes.ResponseXML = responseXml;
 			return orderRequestRes;
 		}
 
@@ -118,24 +118,24 @@ namespace SOLRANEX.HostsCommunicatorEngine
 		/// Fills fields by the local name of the most recently opened element; Text nodes take that
 		/// name. The root element and unknown names are skipped.
 		/// </summary>
-		public SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderResponse FillIPGApiOrderResponseFromSoapException(SoapException se)
+		public IPGApiOrderResponse FillIPGApiOrderResponseFromSoapException(SoapException se)
 		{
-			SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderResponse iPGApiOrderResponse = null;
+			IPGApiOrderResponse iPGApiOrderResponse = null;
 			if (se.Detail != null && !string.IsNullOrWhiteSpace(se.Detail.InnerXml))
 			{
-				iPGApiOrderResponse = new SOLRANEX.HostsCommunicatorEngine.IPGAPIWebReference.IPGApiOrderResponse();
+				iPGApiOrderResponse = new IPGApiOrderResponse();
 				using (XmlReader xmlReader = XmlReader.Create(new StringReader(se.Detail.InnerXml)))
 				{
 					try
 					{
-						string text = null;
+						string elementName = null;
 						while (xmlReader.Read())
 						{
 							switch (xmlReader.NodeType)
 							{
 							case XmlNodeType.Element:
 							{
-								string[] array = xmlReader.Name.Split(':');
+								string[] nameParts = xmlReader.Name.Split(':');
 								if (xmlReader.Depth == 0)
 								{
 									break;
@@ -143,43 +143,43 @@ namespace SOLRANEX.HostsCommunicatorEngine
 								// Element names must carry a prefix. An unprefixed element or a
 								// non-numeric IpgTransactionId throws, and the whole result
 								// becomes null.
-								text = array[1];
+								elementName = nameParts[1];
 								break;
 							}
 							case XmlNodeType.Text:
 							{
 								string value = xmlReader.Value;
-								if (!string.IsNullOrWhiteSpace(value) && !string.IsNullOrWhiteSpace(text))
+								if (!string.IsNullOrWhiteSpace(value) && !string.IsNullOrWhiteSpace(elementName))
 								{
-									if (text == "ApprovalCode")
+									if (elementName == "ApprovalCode")
 									{
 										iPGApiOrderResponse.ApprovalCode = value;
 									}
-									else if (text == "ErrorMessage")
+									else if (elementName == "ErrorMessage")
 									{
 										iPGApiOrderResponse.ErrorMessage = value;
 									}
-									else if (text == "IpgTransactionId")
+									else if (elementName == "IpgTransactionId")
 									{
 										iPGApiOrderResponse.IpgTransactionId = long.Parse(value);
 									}
-									else if (text == "OrderId")
+									else if (elementName == "OrderId")
 									{
 										iPGApiOrderResponse.OrderId = value;
 									}
-									else if (text == "ProcessorApprovalCode")
+									else if (elementName == "ProcessorApprovalCode")
 									{
 										iPGApiOrderResponse.ProcessorApprovalCode = value;
 									}
-									else if (text == "ProcessorResponseCode")
+									else if (elementName == "ProcessorResponseCode")
 									{
 										iPGApiOrderResponse.ProcessorResponseCode = value;
 									}
-									else if (text == "ProcessorResponseMessage")
+									else if (elementName == "ProcessorResponseMessage")
 									{
 										iPGApiOrderResponse.ProcessorResponseMessage = value;
 									}
-									else if (text == "TDate")
+									else if (elementName == "TDate")
 									{
 										iPGApiOrderResponse.TDate = value;
 									}
@@ -189,7 +189,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 							}
 						}
 					}
-					catch (Exception exc)
+					catch (Exception)
 					{
 						iPGApiOrderResponse = null;
 					}

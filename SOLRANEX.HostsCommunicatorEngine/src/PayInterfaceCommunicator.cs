@@ -22,7 +22,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
         #endregion Constructor
 
-        #region Singlton
+        #region Singleton
 
         private static PayInterfaceCommunicator _instance;
 
@@ -38,7 +38,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             }
         }
 
-        #endregion Singlton
+        #endregion Singleton
 
         #region Properties
 

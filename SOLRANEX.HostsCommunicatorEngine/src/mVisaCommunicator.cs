@@ -44,8 +44,8 @@ namespace SOLRANEX.HostsCommunicatorEngine
         public int? ServerPort2 { get; set; }
         public string ServerIP2 { get; set; }
 		private static mVisaCommunicator _instance;
-        private static object _look = new object();
-        private static object _readerLook = new object();
+        private static object _lock = new object();
+        private static object _readerLock = new object();
         private static bool _isReading;
         private string _connectedHost;
         private X509Certificate2 _clientCertificate;
@@ -60,7 +60,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 			{
 				if (_instance == null)
 				{
-					lock (_look)
+					lock (_lock)
 					{
 						if (_instance == null)
 							_instance = new mVisaCommunicator();
@@ -253,7 +253,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 CheckConnection();
                 // The length only: the message holds card data.
                 LogManager.LogMessage(string.Format("Outgoing Message: {0} bytes", messageBuffer.Length), 3);
-                lock (_look)
+                lock (_lock)
                 {
                     hostStream.Write(messageBuffer, 0, messageBuffer.Length);
                 }
@@ -267,7 +267,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
 
         public bool CheckConnection()
         {
-            lock (_look)
+            lock (_lock)
             {
                 if (!this.Isconnected)
                 {
@@ -349,7 +349,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
         /// </summary>
         private void StartReader()
         {
-            lock (_readerLook)
+            lock (_readerLock)
             {
                 if (_isReading)
                     return;
@@ -367,7 +367,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             List<IsoMessage> messagesList = new List<IsoMessage>();
             while (true)
             {
-                lock (_readerLook)
+                lock (_readerLock)
                 {
                     _isReading = messagesList != null && IsFoundManualResetEvents() && ManualResetEvents.Values.Any(s => s.IsoMessage == null);
                     if (!_isReading)
@@ -396,14 +396,14 @@ namespace SOLRANEX.HostsCommunicatorEngine
             }
         }
 
-        private List<IsoMessage> AfterReading(byte[] reponseBuffer, int revLen, MessageFormat msgFormat = MessageFormat.MWIso)
+        private List<IsoMessage> AfterReading(byte[] responseBuffer, int receivedLength, MessageFormat msgFormat = MessageFormat.MWIso)
         {
             List<IsoMessage> messagesList = new List<IsoMessage>();
-            if (revLen == 0){
+            if (receivedLength == 0){
                 return null;
             }
-            LogManager.LogMessage(string.Format("Incoming Message: {0} bytes", revLen), 3);
-            var buffersList = GatAllISOResponses(reponseBuffer, revLen);
+            LogManager.LogMessage(string.Format("Incoming Message: {0} bytes", receivedLength), 3);
+            var buffersList = GetAllISOResponses(responseBuffer, receivedLength);
             foreach (var buffer in buffersList)
             {
                 try
@@ -431,7 +431,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
             return i > readLen ? i - readLen : readLen - i;
         }
 
-        private static List<byte[]> GatAllISOResponses(byte[] isobytes, int readLen)
+        private static List<byte[]> GetAllISOResponses(byte[] isobytes, int readLen)
         {
             List<byte[]> res = new List<byte[]>();
             int i = 0;
@@ -444,10 +444,10 @@ namespace SOLRANEX.HostsCommunicatorEngine
                     var length = Convert.ToInt32(len, 16);
                     i += 2;
                     if (i + length > readLen) break;
-                    var isobytes2 = isobytes.Skip(i).Take(length).ToArray();
-                    if (HexConverter.ByteArrayToString(new byte[] { isobytes2[isobytes2.Length - 1] }) == "03")
-                        isobytes2 = isobytes.Skip(i).Take(length - 1).ToArray();
-                    res.Add(isobytes2);
+                    var message = isobytes.Skip(i).Take(length).ToArray();
+                    if (HexConverter.ByteArrayToString(new byte[] { message[message.Length - 1] }) == "03")
+                        message = isobytes.Skip(i).Take(length - 1).ToArray();
+                    res.Add(message);
                     i += length;
                 }
                 else {
@@ -494,8 +494,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                 {
                     if (ServerIP2 != null && ServerPort2 != null && ServerPort2 > 0)
                     {
-                        int.TryParse(ServerPort2.ToString(), out int port);
-                        result = hostClient.BeginConnect(ServerIP2, port, null, null);
+                        result = hostClient.BeginConnect(ServerIP2, ServerPort2.Value, null, null);
                     }
                     else
                     {
@@ -503,7 +502,6 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         return connectStatus;
                     }
                 }
-                var success = result.AsyncWaitHandle;
                 if (!result.AsyncWaitHandle.WaitOne(TimeSpan.FromMilliseconds(ConnectionTimeout), false))
                 {
                     hostClient.Close();
