@@ -63,8 +63,8 @@ namespace Framework.Core
             var terminal = TerminalDBHelper.GetOneDefaultTerminalByMerchantRefId(merchant?.MerchantRefId ?? 0);
             return new CommunicationLog()
             {
-                MerchantRefId = merchant?.MerchantRefId ?? null,
-                TerminalNodeId = terminal?.NodeId ?? null,
+                MerchantRefId = merchant?.MerchantRefId,
+                TerminalNodeId = terminal?.NodeId,
                 RequestDateTime = DateTime.Now.ToString(),
                 TransactionLogId = request.TransactionId,
             };

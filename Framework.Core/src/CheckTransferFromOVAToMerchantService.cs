@@ -19,25 +19,25 @@ using Common.Message.MoMoPayManagement;
 namespace Framework.Core
 {
     public class CheckTransferFromOVAToMerchantService<T, R> : SOLRANEXOperationBase<T, R>
-        where T : Common.Message.MoMoPayManagement.ChkTransferFromOVAToMerchantReq, new()
-        where R : Common.Message.MoMoPayManagement.ChkTransferFromOVAToMerchantRes, new()
+        where T : ChkTransferFromOVAToMerchantReq, new()
+        where R : ChkTransferFromOVAToMerchantRes, new()
     {
         private static long currCommunicationLogId;
 
-        public SOLRANEX.HostsCommunicatorEngine.HostsCommunicator host { get; set; }
+        public HostsCommunicator host { get; set; }
         public override R ExecuteOperation(T requestParameter)
         {
             var response = new R();
             CommunicationLog commLog = new CommunicationLog { RequestDateTime = DateTime.Now.ToString(), ServiceName = "CheckTransferFromOVAToMerchantService", MerchantRefId = requestParameter.MerchantRefId, TerminalNodeId = requestParameter.TerminalNodeId };
             try
             {
-                InternalRequest = Newtonsoft.Json.JsonConvert.SerializeObject(requestParameter);
+                InternalRequest = JsonConvert.SerializeObject(requestParameter);
                 
                 var callBackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.ReferenceId);
 
                 if (callBackRequest != null && callBackRequest.CallBackType == (long)CallBackType.InitiateTransferToMerchant && callBackRequest.CallBackStatus == (int)CallBackStatus.Pending)
                 {
-                    host = (MWServer.Instance.HostsFactory.HostsList).FirstOrDefault(x => x.HostRefId == callBackRequest.HostRefId);
+                    host = MWServer.Instance.HostsFactory.HostsList.FirstOrDefault(x => x.HostRefId == callBackRequest.HostRefId);
 
                     if (host != null)
                     {
@@ -47,9 +47,9 @@ namespace Framework.Core
                             RequestReferenceId = requestParameter.ReferenceId.ToString()
                         };
 
-                        ExternalRequest = Newtonsoft.Json.JsonConvert.SerializeObject(transferStatusRequest);
+                        ExternalRequest = JsonConvert.SerializeObject(transferStatusRequest);
                         var result = host.SendMessage(null, transferStatusRequest);
-                        ExternalResponse = Newtonsoft.Json.JsonConvert.SerializeObject(result);
+                        ExternalResponse = JsonConvert.SerializeObject(result);
                         MOMOPayExternalRes hostResponse = null;
                         GetTransferStatusRes getTransferStatusRes = null;
                         if (result != null)
@@ -57,7 +57,7 @@ namespace Framework.Core
                             hostResponse = (MOMOPayExternalRes)result;
                             if (hostResponse != null && !string.IsNullOrWhiteSpace(hostResponse.ResponseStr))
                             {
-                                getTransferStatusRes = Newtonsoft.Json.JsonConvert.DeserializeObject<GetTransferStatusRes>(hostResponse.ResponseStr );
+                                getTransferStatusRes = JsonConvert.DeserializeObject<GetTransferStatusRes>(hostResponse.ResponseStr );
                             }
                         }
 
@@ -82,8 +82,7 @@ namespace Framework.Core
                             {
                                 callBackRequest.CallBackStatus = (int)CallBackStatus.Failed;
                                 MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
-                                PendingRequest now;
-                                MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.ReferenceId, out now);
+                                MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.ReferenceId, out _);
                                 refundTransaction.Status = (int)RefundTransactionStatus.Failed;
                                 MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);
                                 response.Success = SuccessEnum.Failed;
@@ -113,42 +112,42 @@ namespace Framework.Core
                             MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
 
                             var merchant = MerchantDBHelper.GetMerchant((long)callBackRequest.MerchantRefId, false);
-                            var terminal = TerminalDBHelper.GetTerminal(int.Parse(callBackRequest.TerminalNodeId.ToString())); ;
+                            var terminal = TerminalDBHelper.GetTerminal((int)callBackRequest.TerminalNodeId);
 
                             Transaction bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, callBackRequest.TransactionAmount, transInRTA.CurrencyId ?? 0, transInRTA.URN, host);
                             MomoPayShared.StoreAMSTransaction(merchant, terminal, bulkTransaction, callBackRequest.TransactionAmount, bulkTransaction.Amount ?? 0);
                             BackgroundJob.Enqueue(() => MomoPayShared.SettleBulkTransaction(getTransferStatusRes, bulkTransaction));
-                            long merchantRefId = long.Parse(callBackRequest.MerchantRefId.ToString());
+                            long merchantRefId = (long)callBackRequest.MerchantRefId;
                             var transferList = MomoPayTransferAfterDeliveryStatusDbHelper.solranex_GetTransferRequests(merchantRefId, null, requestParameter.ReferenceId);
                             
                             foreach(var transfer in transferList)
                             {
-                                var AMSTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(transfer.TransactionId);
-                                AMSTxn.IsSettled = true;
-                                AMSTransactionsDBHelper.SaveAMSTransaction(AMSTxn);
-                                AMSTransactions depositAmsTransaction = new AMSTransactions
+                                var amsTxn = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(transfer.TransactionId);
+                                amsTxn.IsSettled = true;
+                                AMSTransactionsDBHelper.SaveAMSTransaction(amsTxn);
+                                AMSTransactions withdrawalAmsTransaction = new AMSTransactions
                                 {
-                                    TxnId = AMSTxn.TxnId,
+                                    TxnId = amsTxn.TxnId,
                                     TransactionTypeId = (int)TransactionTypeEnum.Withdrawal,
-                                    Amount = AMSTxn.Amount * -1,
+                                    Amount = amsTxn.Amount * -1,
                                     CRDRType = 0,
                                     MDRCalcValue = 0,
                                     ConvFees = 0,
                                     Tips = 0,
                                     AcqFees = 0,
-                                    NetAmount = AMSTxn.NetAmount * -1,
+                                    NetAmount = amsTxn.NetAmount * -1,
                                     CreateDateTime = DateTime.Now,
                                     UpdateDateTime = DateTime.Now,
                                     ConsumerAmount = 0,
 
-                                    MerchantRefID = AMSTxn?.MerchantRefID,
+                                    MerchantRefID = amsTxn.MerchantRefID,
                                     IsSettled = true,
                                     IsWithdrawal = true,
                                     IsSuspect = false,
                                     ExternalReferenceId = getTransferStatusRes?.financialTransactionId
                                 };
 
-                                long depositAmsId = AMSTransactionsDBHelper.SaveAMSTransaction(depositAmsTransaction);
+                                AMSTransactionsDBHelper.SaveAMSTransaction(withdrawalAmsTransaction);
 
                                 transfer.HoldReason = (int)MomoPayNonSettlementHoldReason.Other;
                                 transfer.IsSettled = true;

@@ -31,17 +31,17 @@ namespace Framework.Core
             {
                 RequestDateTime = DateTime.Now.ToString(),
                 ServiceName = "MTNR2PMerchantToOVAStatusService",
-                MerchantRefId = int.Parse(requestParameter.MerchantRefId.ToString()),
-                TerminalNodeId = int.Parse(requestParameter.TerminalNodeId.ToString())
+                MerchantRefId = requestParameter.MerchantRefId,
+                TerminalNodeId = requestParameter.TerminalNodeId
             };
             try
             {
-                var MomoPayCallBackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.Id);
-                InternalRequest = JsonConvert.SerializeObject(MomoPayCallBackRequest);
-                if (MomoPayCallBackRequest is not null && MomoPayCallBackRequest.CallBackType == (short)CallBackType.MerchantToOVA && MomoPayCallBackRequest.CallBackStatus == (short)CallBackStatus.Pending)
+                var callBackRequest = MomoPayCallBackRequestDBHelper.GetMomoPayCallBackRequest(requestParameter.Id);
+                InternalRequest = JsonConvert.SerializeObject(callBackRequest);
+                if (callBackRequest is not null && callBackRequest.CallBackType == (long)CallBackType.MerchantToOVA && callBackRequest.CallBackStatus == (int)CallBackStatus.Pending)
                 {
-                    var merchant = MerchantDBHelper.GetMerchant(MomoPayCallBackRequest.MerchantRefId.GetValueOrDefault());
-                    var terminal = TerminalDBHelper.GetTerminal(int.Parse(MomoPayCallBackRequest.TerminalNodeId.GetValueOrDefault().ToString()));
+                    var merchant = MerchantDBHelper.GetMerchant(callBackRequest.MerchantRefId.GetValueOrDefault());
+                    var terminal = TerminalDBHelper.GetTerminal(callBackRequest.TerminalNodeId.GetValueOrDefault());
 
                     var transaction = TransactionDBHelper.GetTransaction(requestParameter.TransactionId);
                     var host = MWServer.Instance.HostsFactory.GetHost(requestParameter.HostId);
@@ -55,14 +55,14 @@ namespace Framework.Core
                             MomoPayApiPassword = requestParameter.MomoPayApiPassword
                         };
                         ExternalRequest = JsonConvert.SerializeObject(configurations);
-                        var adapter = host.SendMessage(null, configurations);
-                        ExternalResponse = JsonConvert.SerializeObject(adapter);
+                        var hostResponse = host.SendMessage(null, configurations);
+                        ExternalResponse = JsonConvert.SerializeObject(hostResponse);
 
                         MOMOPayExternalRes responseObject = null;
                         GetR2PStatusRes getR2PStatusRes = null;
-                        if (adapter != null)
+                        if (hostResponse != null)
                         {
-                            responseObject = (MOMOPayExternalRes)adapter;
+                            responseObject = (MOMOPayExternalRes)hostResponse;
                             if (responseObject is not null && !string.IsNullOrWhiteSpace(responseObject.ResponseStr))
                             {
                                 getR2PStatusRes = JsonConvert.DeserializeObject<GetR2PStatusRes>(responseObject.ResponseStr);
@@ -71,19 +71,19 @@ namespace Framework.Core
                         var resTransaction = new MomoPayRefundTxnDetails()
                         {
                             DateTime = DateTime.Now,
-                            MasterTransactionId = MomoPayCallBackRequest.MasterTransactionId,
-                            MerchantRefId = MomoPayCallBackRequest.MerchantRefId.GetValueOrDefault(),
-                            TerminalNodeId = MomoPayCallBackRequest.TerminalNodeId.GetValueOrDefault(),
+                            MasterTransactionId = callBackRequest.MasterTransactionId,
+                            MerchantRefId = callBackRequest.MerchantRefId.GetValueOrDefault(),
+                            TerminalNodeId = callBackRequest.TerminalNodeId.GetValueOrDefault(),
                             Stage = (int)RefundTransactionStage.CheckR2PFromMerchant2OVA,
-                            TransactionAmount = MomoPayCallBackRequest.TransactionAmount,
-                            TransactionId = MomoPayCallBackRequest.TransactionId,
+                            TransactionAmount = callBackRequest.TransactionAmount,
+                            TransactionId = callBackRequest.TransactionId,
                             Reason = "Check R2P From Merchant To OVA"
                         };
-                        if (adapter is null || responseObject == null || responseObject.ResponseStr == null || responseObject.ResponseCode != HttpStatusCode.OK || getR2PStatusRes == null || getR2PStatusRes.status != "SUCCESSFUL")
+                        if (hostResponse is null || responseObject == null || responseObject.ResponseStr == null || responseObject.ResponseCode != HttpStatusCode.OK || getR2PStatusRes == null || getR2PStatusRes.status != "SUCCESSFUL")
                         {
-                            var holdRefundRequests = MomoPayHoldRefundRequestDbHelper.GetByMerchantRefIdAndStatus(MomoPayCallBackRequest.MerchantRefId.GetValueOrDefault(), RefundRequestStatus.Pending);
+                            var holdRefundRequests = MomoPayHoldRefundRequestDbHelper.GetByMerchantRefIdAndStatus(callBackRequest.MerchantRefId.GetValueOrDefault(), RefundRequestStatus.Pending);
                             var merchantDebt = requestParameter.MerchantDebt + holdRefundRequests.Sum(r => r.RefundTransactionAmount);
-                            var notSettledTransactions = MomoPayTransferAfterDeliveryStatusDbHelper.GetMerchantInitialNotSettleTransactions(MomoPayCallBackRequest.MerchantRefId.GetValueOrDefault());
+                            var notSettledTransactions = MomoPayTransferAfterDeliveryStatusDbHelper.GetMerchantInitialNotSettleTransactions(callBackRequest.MerchantRefId.GetValueOrDefault());
                             long merchantBalance = 0;
                             if (notSettledTransactions?.Any() == true)
                             {
@@ -92,10 +92,10 @@ namespace Framework.Core
 
                             if (merchantBalance > merchantDebt)
                             {
-                                MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Failed;
-                                MomoPayCallBackRequest.IsProcessing = false;
-                                MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);
-                                resTransaction.Status = (short)RefundTransactionStatus.SettledFromBalance;
+                                callBackRequest.CallBackStatus = (int)CallBackStatus.Failed;
+                                callBackRequest.IsProcessing = false;
+                                MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+                                resTransaction.Status = (int)RefundTransactionStatus.SettledFromBalance;
 
                                 foreach (var holdRefundRequest in holdRefundRequests)
                                 {
@@ -106,48 +106,48 @@ namespace Framework.Core
                                 {
                                     notSettledTransaction.HoldRequestRefId = null;
                                     notSettledTransaction.HoldReason = null;
-                                    _ = MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(notSettledTransaction);
+                                    MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(notSettledTransaction);
                                 }
 
-                                _ = new SettleMerchantWithOVAService().ExecuteOperation(new SettleMerchantWithOVAReq()
+                                new SettleMerchantWithOVAService().ExecuteOperation(new SettleMerchantWithOVAReq()
                                 {
                                     MerchantBalance = merchantBalance,
                                     MerchantDebt = merchantDebt,
-                                    MasterTransactionId = MomoPayCallBackRequest.MasterTransactionId,
+                                    MasterTransactionId = callBackRequest.MasterTransactionId,
                                     MerchantRefId = merchant.MerchantRefId,
                                     TerminalNodeId = terminal.NodeId,
-                                    TransactionId = MomoPayCallBackRequest.TransactionId.GetValueOrDefault(),
+                                    TransactionId = callBackRequest.TransactionId.GetValueOrDefault(),
                                     BankId = merchant.BankId.GetValueOrDefault(),
                                     MerchantTransferNonSettleRequests = notSettledTransactions
                                 });
                             }
                             else
                             {
-                                if (merchantDebt - merchantBalance == MomoPayCallBackRequest.TransactionAmount)
+                                if (merchantDebt - merchantBalance == callBackRequest.TransactionAmount)
                                 {
-                                    MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Pending;
-                                    MomoPayCallBackRequest.IsProcessing = false;
-                                    MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);
+                                    callBackRequest.CallBackStatus = (int)CallBackStatus.Pending;
+                                    callBackRequest.IsProcessing = false;
+                                    MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
                                     MoMoPayCallBackManager.ToReRunAgain(requestParameter.Id, MOMOPayConstants.MOMOPayTransactionType.GetR2PStatus);
-                                    resTransaction.Status = (short)RefundTransactionStatus.Processing;
+                                    resTransaction.Status = (int)RefundTransactionStatus.Processing;
                                 }
                                 else
                                 {
-                                    MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Failed;
-                                    MomoPayCallBackRequest.IsProcessing = false;
-                                    MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);
-                                    _ = new SettleMerchantWithOVAService().ExecuteOperation(new SettleMerchantWithOVAReq()
+                                    callBackRequest.CallBackStatus = (int)CallBackStatus.Failed;
+                                    callBackRequest.IsProcessing = false;
+                                    MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+                                    new SettleMerchantWithOVAService().ExecuteOperation(new SettleMerchantWithOVAReq()
                                     {
                                         MerchantBalance = merchantBalance,
-                                        MerchantDebt = merchantDebt + MomoPayCallBackRequest.MerchantDebt.GetValueOrDefault(),
-                                        MasterTransactionId = MomoPayCallBackRequest.MasterTransactionId,
+                                        MerchantDebt = merchantDebt + callBackRequest.MerchantDebt.GetValueOrDefault(),
+                                        MasterTransactionId = callBackRequest.MasterTransactionId,
                                         MerchantRefId = merchant.MerchantRefId,
                                         TerminalNodeId = terminal.NodeId,
-                                        TransactionId = MomoPayCallBackRequest.TransactionId.GetValueOrDefault(),
+                                        TransactionId = callBackRequest.TransactionId.GetValueOrDefault(),
                                         BankId = merchant.BankId.GetValueOrDefault(),
                                         MerchantTransferNonSettleRequests = notSettledTransactions
                                     });
-                                    resTransaction.Status = (short)RefundTransactionStatus.PartiallySettled;
+                                    resTransaction.Status = (int)RefundTransactionStatus.PartiallySettled;
                                 }
                             }
                             MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(resTransaction);
@@ -158,37 +158,35 @@ namespace Framework.Core
                             return responseObj;
                         }
 
-                        resTransaction.Status = (short)RefundTransactionStatus.Successful;
+                        resTransaction.Status = (int)RefundTransactionStatus.Successful;
                         MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(resTransaction);
 
                         var messageAdapter = MessagesAdapter.CreateAdapter(host.MessageType, host.MessageFormat);
 
                         var responseMessageObj = new ExecuteTransactionRes();
-                        messageAdapter.ConvertFromExternalResponse(adapter, responseMessageObj);
-                        MomoPayCallBackRequest.CallBackStatus = (short)CallBackStatus.Completed;
-                        MomoPayCallBackRequest.IsProcessing = false;
-                        MomoPayCallBackRequest.ResponseStr = responseObject?.ResponseStr;
-                        MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(MomoPayCallBackRequest);
-                        _ = MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.Id, out PendingRequest value);
+                        messageAdapter.ConvertFromExternalResponse(hostResponse, responseMessageObj);
+                        callBackRequest.CallBackStatus = (int)CallBackStatus.Completed;
+                        callBackRequest.IsProcessing = false;
+                        callBackRequest.ResponseStr = responseObject?.ResponseStr;
+                        MomoPayCallBackRequestDBHelper.SaveMomoPayCallBackRequest(callBackRequest);
+                        MoMoPayCallBackManager.PendingRequests.TryRemove(requestParameter.Id, out _);
 
                         InternalResponse = JsonConvert.SerializeObject(responseObj);
 
-                        var bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, MomoPayCallBackRequest.TransactionAmount, transaction.CurrencyId.GetValueOrDefault(), transaction.URN, host);
-                        _ = MomoPayShared.StoreAMSTransaction(merchant, terminal, bulkTransaction, MomoPayCallBackRequest.TransactionAmount, bulkTransaction.Amount.GetValueOrDefault());
+                        var bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, callBackRequest.TransactionAmount, transaction.CurrencyId.GetValueOrDefault(), transaction.URN, host);
+                        MomoPayShared.StoreAMSTransaction(merchant, terminal, bulkTransaction, callBackRequest.TransactionAmount, bulkTransaction.Amount.GetValueOrDefault());
 
-                        _ = BackgroundJob.Enqueue(() => MomoPayShared.SettleBulkTransaction(getR2PStatusRes, bulkTransaction));
+                        BackgroundJob.Enqueue(() => MomoPayShared.SettleBulkTransaction(getR2PStatusRes, bulkTransaction));
 
-                        var merchantRefId1 = MomoPayCallBackRequest.MerchantRefId;
-                        var merchantRefId2 = requestParameter.Id;
-                        var merchantTransferRequests1 = MomoPayTransferAfterDeliveryStatusDbHelper.solranex_GetTransferRequests(long.Parse(merchantRefId1.ToString()), null, merchantRefId2);
+                        var merchantTransferRequests = MomoPayTransferAfterDeliveryStatusDbHelper.solranex_GetTransferRequests((long)callBackRequest.MerchantRefId, null, requestParameter.Id);
 
-                        foreach (var merchantTransferRequest1 in merchantTransferRequests1)
+                        foreach (var merchantTransferRequest in merchantTransferRequests)
                         {
 
-                            var transactionAMS = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(merchantTransferRequest1.TransactionId);
+                            var transactionAMS = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(merchantTransferRequest.TransactionId);
                             transactionAMS.IsSettled = true;
-                            _ = AMSTransactionsDBHelper.SaveAMSTransaction(transactionAMS);
-                            var refundedTransation = new AMSTransactions()
+                            AMSTransactionsDBHelper.SaveAMSTransaction(transactionAMS);
+                            var withdrawalAmsTransaction = new AMSTransactions()
                             {
                                 TxnId = transactionAMS.TxnId,
                                 TransactionTypeId = (int)TransactionTypeEnum.Withdrawal,
@@ -202,44 +200,44 @@ namespace Framework.Core
                                 CreateDateTime = DateTime.Now,
                                 UpdateDateTime = DateTime.Now,
                                 ConsumerAmount = 0,
-                                MerchantRefID = transactionAMS?.MerchantRefID,
+                                MerchantRefID = transactionAMS.MerchantRefID,
                                 IsSettled = true,
                                 IsWithdrawal = true,
                                 IsSuspect = false,
                                 ExternalReferenceId = getR2PStatusRes?.financialTransactionId
                             };
-                            _ = AMSTransactionsDBHelper.SaveAMSTransaction(refundedTransation);
-                            merchantTransferRequest1.HoldReason = (int)MomoPayNonSettlementHoldReason.Other;
-                            merchantTransferRequest1.IsSettled = true;
-                            merchantTransferRequest1.SettlementTransactionId = bulkTransaction.ID;
-                            _ = MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(merchantTransferRequest1);
+                            AMSTransactionsDBHelper.SaveAMSTransaction(withdrawalAmsTransaction);
+                            merchantTransferRequest.HoldReason = (int)MomoPayNonSettlementHoldReason.Other;
+                            merchantTransferRequest.IsSettled = true;
+                            merchantTransferRequest.SettlementTransactionId = bulkTransaction.ID;
+                            MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(merchantTransferRequest);
 
-                            MomoPaySettelmentAfterDelivery merchantReq = MomoPaySettelmentAfterDeliveryDbHelper.GetByTxnIdAndMerchantRefId(merchantTransferRequest1.TransactionId, merchantTransferRequest1.MerchantRefId);
+                            MomoPaySettelmentAfterDelivery merchantReq = MomoPaySettelmentAfterDeliveryDbHelper.GetByTxnIdAndMerchantRefId(merchantTransferRequest.TransactionId, merchantTransferRequest.MerchantRefId);
                             merchantReq.IsSettled = true;
-                            _ = MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(merchantReq);
+                            MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(merchantReq);
 
                             try
                             {
-                                var deliveryAmount = merchantReq.DeliveryAmount - merchantTransferRequest1.RefundDeliveryAmount;
-                                _ = BackgroundJob.Enqueue(() => MomoPayShared.TransferDeliveryAmount(merchantReq, host.HostID, deliveryAmount));
-                                var logisticAmount = merchantReq.LogisticFeesAmount.GetValueOrDefault() - merchantTransferRequest1.RefundedLogisticFees;
-                                _ = BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, host.HostID, logisticAmount));
+                                var deliveryAmount = merchantReq.DeliveryAmount - merchantTransferRequest.RefundDeliveryAmount;
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferDeliveryAmount(merchantReq, host.HostID, deliveryAmount));
+                                var logisticAmount = merchantReq.LogisticFeesAmount.GetValueOrDefault() - merchantTransferRequest.RefundedLogisticFees;
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, host.HostID, logisticAmount));
 
                                 var bankMerchant = MerchantDBHelper.GetBankCommissionMerchant(host.BankId.GetValueOrDefault());
                                 MomoPayAccount momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(bankMerchant?.MomoPayAccountId ?? 0);
                                 if (momoPayAccount?.AllowTransferCommissionAmount == true)
                                 {
-                                    _ = BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, host.HostID));
+                                    BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, host.HostID));
                                 }
                                 var merchantTransferStatus = MomoPayTransferAfterDeliveryStatusDbHelper.GetByTxnId(requestParameter.TransactionId);
                                 merchantTransferStatus.SettlementTransactionId = bulkTransaction.ID;
                                 merchantTransferStatus.HoldRequestRefId = requestParameter.Id;
-                                _ = MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(merchantTransferStatus);
+                                MomoPayTransferAfterDeliveryStatusDbHelper.SaveMomoPayTransfetAfterDeliveryStatus(merchantTransferStatus);
                                 InternalResponse = JsonConvert.SerializeObject(responseObj);
                             }
                             catch (Exception exc)
                             {
-                                _ = ListExceptionDetails.Add(new ExceptionDetails(exc));
+                                ListExceptionDetails.Add(new ExceptionDetails(exc));
                                 InternalResponse = JsonConvert.SerializeObject(responseObj);
 
                                 var exceptionLog = FillCommunicationLogObj(requestParameter);
@@ -250,10 +248,10 @@ namespace Framework.Core
                         }
                         var momoPayRequest = MomoPayCallBackRequestDBHelper
                     .GetCallBackRequestByMerchantRefId(merchant.MerchantRefId)
-                    .Where(x => x.CallBackType == (short)CallBackType.InitiateTransferToMerchant
-                    || x.CallBackType == (short)CallBackType.MerchantToOVA)
-                    .Where(x => x.CallBackStatus == (short)CallBackStatus.Pending
-                    || x.CallBackStatus == (short)CallBackStatus.Exceptioned);
+                    .Where(x => x.CallBackType == (long)CallBackType.InitiateTransferToMerchant
+                    || x.CallBackType == (long)CallBackType.MerchantToOVA)
+                    .Where(x => x.CallBackStatus == (int)CallBackStatus.Pending
+                    || x.CallBackStatus == (int)CallBackStatus.Exceptioned);
                         if (momoPayRequest is null || !momoPayRequest.Any())
                         {
                             MomoPayShared.CheckMerchantBalance(merchant.MerchantRefId, terminal.NodeId,
@@ -269,7 +267,7 @@ namespace Framework.Core
             }
             catch(Exception exc)
             {
-                _ = ListExceptionDetails.Add(new ExceptionDetails(exc));
+                ListExceptionDetails.Add(new ExceptionDetails(exc));
                 SaveCommunicationLogsAndExceptionLogs(communicationObj, out currCommunicationLogId);
 
                 throw;

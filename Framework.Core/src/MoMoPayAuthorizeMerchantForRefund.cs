@@ -42,14 +42,12 @@ namespace Framework.Core
                     throw new SOLRANEXSystemException(MwServerConstants.InvalidMomoPayData);
                 }
                 var momoPayAccount = MomoPayAccountDbHelper.GetMomoPayAccount(requestParameter.Merchant.MomoPayAccountId.Value);
-                Transaction txn = null;
-                AMSTransactions ams = null;
-                txn = TransactionDBHelper.GetTransaction(requestParameter.TransactionId);
+                var txn = TransactionDBHelper.GetTransaction(requestParameter.TransactionId);
                 if (txn == null)
                 {
                     throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);
                 }
-                ams = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
+                var ams = AMSTransactionsDBHelper.GetAMSTransactionByTxnId(requestParameter.TransactionId);
                 if (ams == null)
                 {
                     throw new SOLRANEXBusinessException(MwServerConstants.InvalidTransaction);

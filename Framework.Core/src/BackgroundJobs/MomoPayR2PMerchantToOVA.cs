@@ -231,15 +231,9 @@ namespace Framework.Core.BackgroundJobs
                 string responseCode = null;
                 string responseDescription = null;
 
-                var terminalNodeIdStr = terminal.NodeId.ToString();
-                var merchantRefIdSr = merchant.MerchantRefId.ToString();
-
-                var logMerchantRefId = int.Parse(merchantRefIdSr);
-                var logTerminalNodeId = int.Parse(terminalNodeIdStr);
-
-                int? currMerchantRefId = logMerchantRefId;
-                int? currTerminalNodeId = logTerminalNodeId;
-                LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, (typeof(MomoPayR2PMerchantToOVA)).Name,
+                int? currMerchantRefId = (int)merchant.MerchantRefId;
+                int? currTerminalNodeId = terminal.NodeId;
+                LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, nameof(MomoPayR2PMerchantToOVA),
                     responseDescription);
                 #endregion
             }
@@ -255,15 +249,9 @@ namespace Framework.Core.BackgroundJobs
                 string responseCode = null;
                 string responseDescription = null;
 
-                var terminalNodeIdStr = terminal.NodeId.ToString();
-                var merchantRefIdSr = merchant.MerchantRefId.ToString();
-
-                var logMerchantRefId = int.Parse(merchantRefIdSr);
-                var logTerminalNodeId = int.Parse(terminalNodeIdStr);
-
-                int? currMerchantRefId = logMerchantRefId;
-                int? currTerminalNodeId = logTerminalNodeId;
-                currCommunicationLogId = LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, (typeof(MomoPayR2PMerchantToOVA)).Name,
+                int? currMerchantRefId = (int)merchant.MerchantRefId;
+                int? currTerminalNodeId = terminal.NodeId;
+                currCommunicationLogId = LogManager.LogCommunicationMessage(logInternalRequest, logInternalResponse, logExternalRequest, logExternalResponse, logElapsedTime, currTerminalNodeId, currMerchantRefId, null, null, logStatus, responseCode, currCommunicationLogId, nameof(MomoPayR2PMerchantToOVA),
                     responseDescription);
                 #endregion
 

@@ -172,8 +172,7 @@ namespace Framework.Core.SMS
                         }
                         finally
                         {
-                            var logResponse = response != null ? response.ToString() : response;
-                            LogManager.LogMessage($"Begin:{requestDateTime.ToString()} Req:{request} - End:{responseDateTime.ToString()} Res:{logResponse}  Response code {responseCode}", (int)VASActionTypes.MMPSMS);
+                            LogManager.LogMessage($"Begin:{requestDateTime.ToString()} Req:{request} - End:{responseDateTime.ToString()} Res:{response}  Response code {responseCode}", (int)VASActionTypes.MMPSMS);
                         }
                     }
                 }
