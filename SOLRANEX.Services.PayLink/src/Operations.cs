@@ -99,7 +99,7 @@ namespace SOLRANEX.PayLinkManagement
     public class LoginService : PayLinkOperationBase<LoginReq, LoginRes> { }
     public class LogoutService : PayLinkOperationBase<PayLinkRequestBase, PayLinkResponseBase> { }
     public class MerchantDetails : PayLinkOperationBase<MerchantDetailsReq, MerchantDetailsRes> { }
-    public class OpenSupportTickeLookupstService : PayLinkOperationBase<OpenSupportTicketLookupsReq, OpenSupportTicketLookupsRes> { }
+    public class OpenSupportTicketLookupsService : PayLinkOperationBase<OpenSupportTicketLookupsReq, OpenSupportTicketLookupsRes> { }
     public class OpenSupportTicketService : PayLinkOperationBase<OpenSupportTicketReq, OpenSupportTicketRes> { }
     public class PayByBenefitService : PayLinkOperationBase<PayByBenefitReq, PayByBenefitRes> { }
     public class PayByCardService : PayLinkOperationBase<PayByCardReq, PayByCardRes> { }

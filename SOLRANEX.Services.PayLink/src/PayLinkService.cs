@@ -233,7 +233,7 @@ namespace SOLRANEX.Services.PayLink
 
         public OpenSupportTicketLookupsRes OpenSupportTicketLookups(OpenSupportTicketLookupsReq openSupportTicketLookupsReq)
         {
-            OpenSupportTicketLookupsRes res = ExecuteOperation<OpenSupportTickeLookupstService, OpenSupportTicketLookupsReq, OpenSupportTicketLookupsRes>(openSupportTicketLookupsReq);
+            OpenSupportTicketLookupsRes res = ExecuteOperation<OpenSupportTicketLookupsService, OpenSupportTicketLookupsReq, OpenSupportTicketLookupsRes>(openSupportTicketLookupsReq);
 
             return res;
         }
