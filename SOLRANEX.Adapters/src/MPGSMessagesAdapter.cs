@@ -225,20 +225,20 @@ namespace SOLRANEX.Adapters
                 }
                 else
                 {
-                    var EntryMode = internalRequest.POSEntryMode.PadLeft(3, '0').Substring(0, 2);
+                    var entryMode = internalRequest.POSEntryMode.PadLeft(3, '0').Substring(0, 2);
                     if (!MerchantChannel.IsAuthCaptureMPGS)
                     {
                         return MPGSManualPay(request, amountWithFeeOrTip);
                     }
-                    else if (EntryMode == "01")
+                    else if (entryMode == "01")
                     {
                         return MPGSManualAuthorize(request, amountWithFeeOrTip);
                     }
-                    else if (EntryMode == "05" || EntryMode == "07")
+                    else if (entryMode == "05" || entryMode == "07")
                     {
                         return MPGSEmvAuthReq(request, amountWithFeeOrTip);
                     }
-                    else if (EntryMode == "02" || EntryMode == "80")
+                    else if (entryMode == "02" || entryMode == "80")
                     {
                         return MPGSMagneticAuthReq(request, amountWithFeeOrTip);
                     }
@@ -306,7 +306,7 @@ namespace SOLRANEX.Adapters
             };
 
             var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var currency = Framework.Manager.CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             if (currency != null) externalRequest.transaction.currency = currency.Describtion;
             return externalRequest;
         }
@@ -372,7 +372,7 @@ namespace SOLRANEX.Adapters
             };
 
             var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var currency = Framework.Manager.CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             if (currency != null) externalRequest.order.currency = currency.Describtion;
             if (!string.IsNullOrWhiteSpace(request.DeviceFingerPrint))
             {
@@ -527,7 +527,7 @@ namespace SOLRANEX.Adapters
                 externalRequest.sourceOfFunds.provided.card.securityCode = null;
             }
             var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var currency = Framework.Manager.CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             if (currency != null) externalRequest.order.currency = currency.Describtion;
             return externalRequest;
         }
@@ -614,7 +614,7 @@ namespace SOLRANEX.Adapters
             }
 
             var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var currency = Framework.Manager.CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             if (currency != null) externalRequest.order.currency = currency.Describtion;
 
             if (string.IsNullOrWhiteSpace(request.PinBlock) && string.IsNullOrWhiteSpace(request.KeySerialNumber))
@@ -650,7 +650,7 @@ namespace SOLRANEX.Adapters
                 }
             };
             var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var currency = Framework.Manager.CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             if (currency != null) externalRequest.transaction.currency = currency.Describtion;
             return externalRequest;
         }
@@ -658,8 +658,8 @@ namespace SOLRANEX.Adapters
 
         public MPGSEmvAuthReq MPGSEmvAuthReq(ExecuteTransactionReq request, string totalAmount)
         {
-            var _CurrencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var _Currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == _CurrencyCodeTrxn);
+            var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             var inventoryTerminal = InventoryTerminalDBHelper.GetInventoryTerminalByNodeId(TransactionTerminal.NodeId);
 
             MPGSEmvAuthReq externalRequest = new MPGSEmvAuthReq()
@@ -671,7 +671,7 @@ namespace SOLRANEX.Adapters
                 },
                 order = new Order()
                 {
-                    currency = _Currency != null ? _Currency.Describtion : Common.Constants.MPGSConstants.Currency,
+                    currency = currency != null ? currency.Describtion : Common.Constants.MPGSConstants.Currency,
                     amount = totalAmount
                 },
                 posTerminal = new PosTerminal()
@@ -758,8 +758,8 @@ namespace SOLRANEX.Adapters
 
         public MPGSMagneticAuthReq MPGSMagneticAuthReq(ExecuteTransactionReq request, string totalAmount)
         {
-            var _CurrencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
-            var _Currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == _CurrencyCodeTrxn);
+            var currencyCodeTrxn = Convert.ToInt16(request.CurrencyCodeTrxn);
+            var currency = CacheManager.Instance.CurrencyList.FirstOrDefault(s => s.Id == currencyCodeTrxn);
             MPGSMagneticAuthReq externalRequest = new MPGSMagneticAuthReq()
             {
                 apiOperation = Common.Constants.MPGSConstants.OperationAUTHORIZE,
@@ -770,7 +770,7 @@ namespace SOLRANEX.Adapters
 
                 order = new Order()
                 {
-                    currency = _Currency != null ? _Currency.Describtion : Common.Constants.MPGSConstants.Currency,
+                    currency = currency != null ? currency.Describtion : Common.Constants.MPGSConstants.Currency,
                     amount = totalAmount
                 },
                 sourceOfFunds = new SourceOfFundsMagneticReq()
@@ -926,14 +926,14 @@ namespace SOLRANEX.Adapters
 
                 if (externalRes != null && externalRes.response != null && !string.IsNullOrWhiteSpace(externalRes.response.acquirerCode))
                 {
-                    if (int.TryParse(externalRes.response.acquirerCode, out int temp))
+                    if (int.TryParse(externalRes.response.acquirerCode, out int acquirerCode))
                     {
                         if (internalResponse.ActionCode == "6")
                             internalResponse.Message = "Error";
                         else
                         {
-                            var responseCode = CacheManager.Instance.TransactionResponseList.FirstOrDefault(t => t.Code == temp);
-                            internalResponse.Message = responseCode == null ? internalResponse.Message : (temp == 0) ? responseCode.Description : "Response code " + externalRes.response.acquirerCode + " - " + responseCode.Description;
+                            var responseCode = CacheManager.Instance.TransactionResponseList.FirstOrDefault(t => t.Code == acquirerCode);
+                            internalResponse.Message = responseCode == null ? internalResponse.Message : (acquirerCode == 0) ? responseCode.Description : "Response code " + externalRes.response.acquirerCode + " - " + responseCode.Description;
                         }
                     }
                 }
@@ -981,26 +981,24 @@ namespace SOLRANEX.Adapters
                 var apiOperation = (exRequest as MPGSOperationReq)?.apiOperation ?? string.Empty;
                 var pan = string.Empty;
 
-                ExecuteTransactionRes response = inResponse;
-                ExecuteTransactionReq request = inRequest;
-                if (response.ActionCode == Constants.MPGSConstants.SuccessActionCode && apiOperation == Constants.MPGSConstants.OperationCAPTURE)
+                if (inResponse.ActionCode == Constants.MPGSConstants.SuccessActionCode && apiOperation == Constants.MPGSConstants.OperationCAPTURE)
                 {
-                    bool IsSale = (apiOperation == Constants.MPGSConstants.OperationCAPTURE);
+                    bool isSale = (apiOperation == Constants.MPGSConstants.OperationCAPTURE);
 
-                    string isSendSMSConf = IsSale ? Constants.ConfParameterConstants.SendSMSWithTransactionSale
+                    string isSendSMSConf = isSale ? Constants.ConfParameterConstants.SendSMSWithTransactionSale
                         : Constants.ConfParameterConstants.SendSMSWithTransactionVoid;
 
-                    string tempSend = IsSale
+                    string smsTemplate = isSale
                         ? SysConfigurationManager.GetConfParameterValue(Constants.ConfParameterConstants.TransactionSMSTemplate, bankId)
                         : SysConfigurationManager.GetConfParameterValue(Constants.ConfParameterConstants.TransactionSMSTemplateVoid, bankId);
 
-                    bool tempIsSendSMS = false;
-                    bool.TryParse(SysConfigurationManager.GetConfParameterValue(isSendSMSConf, bankId), out tempIsSendSMS);
-                    smsModel.IsSendSMS = tempIsSendSMS;
-                    smsModel.TransactionSMSTemplate = tempSend;
-                    smsModel.toMobileNumber = request.MobileNo;
+                    bool isSendSMS = false;
+                    bool.TryParse(SysConfigurationManager.GetConfParameterValue(isSendSMSConf, bankId), out isSendSMS);
+                    smsModel.IsSendSMS = isSendSMS;
+                    smsModel.TransactionSMSTemplate = smsTemplate;
+                    smsModel.toMobileNumber = inRequest.MobileNo;
                     smsModel.PAN = pan;
-                    smsModel.Amount = request.AmountTrxn;
+                    smsModel.Amount = inRequest.AmountTrxn;
 
                     var merchant = TransactionMerchant;
                     if (merchant != null)
@@ -1009,7 +1007,7 @@ namespace SOLRANEX.Adapters
                         smsModel.MerchantID = merchant.MerchantId.ToString();
                     }
 
-                    smsModel.ReferenceNumber = response.TransactionNo;
+                    smsModel.ReferenceNumber = inResponse.TransactionNo;
                     smsModel.CommunicationLogId = CommunicationLogId;
                 }
 
@@ -1037,58 +1035,58 @@ namespace SOLRANEX.Adapters
 
             emvWrapper.LoadData(ICCardSystemRelatedData);
             var emv = emvWrapper.ExtractedTLVList;
-            foreach (var id in emv as List<TLVObject>)
+            foreach (var tlv in emv)
             {
-                var tag = id.TagStr;
+                var tag = tlv.TagStr;
                 switch (tag)
                 {
                     case "9F26":
-                        emvRequest.Emv9F26 = id.Value;
+                        emvRequest.Emv9F26 = tlv.Value;
                         break;
                     case "82":
-                        emvRequest.Emv82 = id.Value;
+                        emvRequest.Emv82 = tlv.Value;
                         break;
                     case "9F37":
-                        emvRequest.Emv9F37 = id.Value;
+                        emvRequest.Emv9F37 = tlv.Value;
                         break;
                     case "95":
-                        emvRequest.Emv95 = id.Value;
+                        emvRequest.Emv95 = tlv.Value;
                         break;
                     case "9F36":
-                        emvRequest.Emv9F36 = id.Value;
+                        emvRequest.Emv9F36 = tlv.Value;
                         break;
                     case "9A":
-                        emvRequest.Emv9A = id.Value;
+                        emvRequest.Emv9A = tlv.Value;
                         break;
                     case "5F2A":
-                        emvRequest.Emv5F2A = id.Value.Length == 4 ? id.Value.Substring(1, 3) : id.Value;
+                        emvRequest.Emv5F2A = tlv.Value.Length == 4 ? tlv.Value.Substring(1, 3) : tlv.Value;
                         break;
                     case "9F1A":
-                        emvRequest.Emv9F1A = id.Value.Length == 4 ? id.Value.Substring(1, 3) : id.Value;
+                        emvRequest.Emv9F1A = tlv.Value.Length == 4 ? tlv.Value.Substring(1, 3) : tlv.Value;
                         break;
                     case "9C":
-                        emvRequest.Emv9C = id.Value;
+                        emvRequest.Emv9C = tlv.Value;
                         break;
                     case "9F33":
-                        emvRequest.Emv9F33 = id.Value;
+                        emvRequest.Emv9F33 = tlv.Value;
                         break;
                     case "9F10":
-                        emvRequest.Emv9F10 = id.Value;
+                        emvRequest.Emv9F10 = tlv.Value;
                         break;
                     case "84":
-                        emvRequest.EMV84 = id.Value;
+                        emvRequest.EMV84 = tlv.Value;
                         break;
                     case "9F27":
-                        emvRequest.Emv9F27 = id.Value;
+                        emvRequest.Emv9F27 = tlv.Value;
                         break;
                     case "9F02":
-                        emvRequest.Emv9F02 = id.Value;
+                        emvRequest.Emv9F02 = tlv.Value;
                         break;
                     case "9F34":
-                        emvRequest.Emv9F34 = id.Value;
+                        emvRequest.Emv9F34 = tlv.Value;
                         break;
                     case "5F34":
-                        emvRequest.Emv5F34 = id.Value;
+                        emvRequest.Emv5F34 = tlv.Value;
                         break;
 
                 }
