@@ -42,7 +42,7 @@ namespace SOLRANEX.TransactionManagement
                         MasterTransactionId = entity.MasterTransactionId,
                         MerchantId = request.MerchantId ?? long.Parse(MerchantDBHelper.GetMerchant(entity.MerchantRefId, false)?.MerchantId.ToString()),
                         MerchantRefId = entity.MerchantRefId,
-                        TerminalId = request.TerminalId ?? long.Parse(TerminalDBHelper.GetTerminal(int.Parse(entity.TerminalNodeId.ToString()))?.TerminalId.ToString()),
+                        TerminalId = request.TerminalId ?? long.Parse(TerminalDBHelper.GetTerminal(entity.TerminalNodeId)?.TerminalId.ToString()),
                         Reason = entity.Reason,
                         Stage = entity.Stage,
                         Status = entity.Status,

@@ -22,7 +22,7 @@ namespace SOLRANEX.TransactionManagement
         private AMSService amsService = new AMSService();
         protected override void Execute(T requestParameter, R responseParameter)
         {
-            var batchIdList = requestParameter.BatchIdsList.Split(',').Select(s => Convert.ToInt32(s)).Select(s => s).OrderBy(s => s).ToList();
+            var batchIdList = requestParameter.BatchIdsList.Split(',').Select(s => Convert.ToInt32(s)).OrderBy(s => s).ToList();
 
                     //Perpare Table
 
@@ -68,7 +68,7 @@ namespace SOLRANEX.TransactionManagement
 
                             // Check Batch is Valid:
 
-                            var isValidBatch = ApprovalBatchDetailDBHelper.UpdateApprovalBatchDetailStatusId((int?)batch.ID);
+                            var isValidBatch = ApprovalBatchDetailDBHelper.UpdateApprovalBatchDetailStatusId(batch.ID);
 
 
                             if (isValidBatch.Count > 0)
@@ -83,11 +83,11 @@ namespace SOLRANEX.TransactionManagement
                                 batch.Status = (int)ApprovalBatchStatusEnum.Completed;
                             }
 
-                            var amsList = AMSTransactionsDBHelper.UpdateAMSTransactionListByBatchId((long)batch.ID, batch.IsSettle, !batch.IsSettle, batch.IsSettle ? null : (DateTime?)DateTime.Now);
+                            var amsList = AMSTransactionsDBHelper.UpdateAMSTransactionListByBatchId(batch.ID, batch.IsSettle, !batch.IsSettle, batch.IsSettle ? null : (DateTime?)DateTime.Now);
 
                             BackgroundJob.Enqueue(() => AuditAMSTransaction(batch, amsList));
 
-                            var aggAmsList = AggAMSTransactionsDBHelper.UpdateAggAMSTransactionListByBatchId((long)batch.ID, batch.IsSettle, !batch.IsSettle);
+                            var aggAmsList = AggAMSTransactionsDBHelper.UpdateAggAMSTransactionListByBatchId(batch.ID, batch.IsSettle, !batch.IsSettle);
 
                             if (batch.IsSettle && (parentBatch == null || parentBatch.IsSettle != true))
                             {
@@ -119,11 +119,11 @@ namespace SOLRANEX.TransactionManagement
                                 batch.AMSId = amsId;
                             }
 
-                            var amsBalanceList = AMSBalanceDBHelper.UpdateAMSBalanceListByBatchId((long)batch.ID);
+                            var amsBalanceList = AMSBalanceDBHelper.UpdateAMSBalanceListByBatchId(batch.ID);
 
                             BackgroundJob.Enqueue(() => AuditAMSBalance(amsBalanceList));
 
-                            var shadowBalanceList = ShadowBalanceDBHelper.UpdateShadowBalanceListByBatchId((long)batch.ID);
+                            var shadowBalanceList = ShadowBalanceDBHelper.UpdateShadowBalanceListByBatchId(batch.ID);
                             BackgroundJob.Enqueue(() => AuditShadowBalance(shadowBalanceList));
 
                         }
@@ -142,7 +142,7 @@ namespace SOLRANEX.TransactionManagement
                             AMSTransactionsDBHelper.SaveAMSTransaction(amsParent);
                         }
 
-                        AggAMSTransactionsDBHelper.UpdateAggAMSTransactionWithdrawalAMSId((long)batch.ID);
+                        AggAMSTransactionsDBHelper.UpdateAggAMSTransactionWithdrawalAMSId(batch.ID);
                     }
                 }
             }
@@ -157,7 +157,7 @@ namespace SOLRANEX.TransactionManagement
                 {
                     ShadowBalanceAuditDBHelper.ShadowBalanceAuditInsert(new ShadowBalanceAudit
                     {
-                        AuditMessage = string.Format(string.Format("Action = ManualSettlement, New Balance = {0}", balance.CurrentBalance)),
+                        AuditMessage = string.Format("Action = ManualSettlement, New Balance = {0}", balance.CurrentBalance),
                         CreateDate = DateTime.Now,
                         MerchantRefId = balance.MerchantRefId,
                         OriginalTrxnId = 0
