@@ -73,7 +73,7 @@ namespace Framework.Core
                             Reason = "Check Transfer From OVA To Merchant"
                         };
 
-                        var transInRTA = TransactionDBHelper.GetTransaction(callBackRequest.TransactionId ?? 0);
+                        var transaction = TransactionDBHelper.GetTransaction(callBackRequest.TransactionId ?? 0);
                         if( result == null || hostResponse == null || hostResponse.ResponseStr == null || hostResponse.ResponseCode != HttpStatusCode.OK || getTransferStatusRes == null || getTransferStatusRes.status != "SUCCESSFUL" )
                         {
                             callBackRequest.ResponseStr = hostResponse?.ResponseStr;
@@ -114,7 +114,7 @@ namespace Framework.Core
                             var merchant = MerchantDBHelper.GetMerchant((long)callBackRequest.MerchantRefId, false);
                             var terminal = TerminalDBHelper.GetTerminal((int)callBackRequest.TerminalNodeId);
 
-                            Transaction bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, callBackRequest.TransactionAmount, transInRTA.CurrencyId ?? 0, transInRTA.URN, host);
+                            Transaction bulkTransaction = MomoPayShared.StoreTransaction(merchant, terminal, callBackRequest.TransactionAmount, transaction.CurrencyId ?? 0, transaction.URN, host);
                             MomoPayShared.StoreAMSTransaction(merchant, terminal, bulkTransaction, callBackRequest.TransactionAmount, bulkTransaction.Amount ?? 0);
                             BackgroundJob.Enqueue(() => MomoPayShared.SettleBulkTransaction(getTransferStatusRes, bulkTransaction));
                             long merchantRefId = (long)callBackRequest.MerchantRefId;

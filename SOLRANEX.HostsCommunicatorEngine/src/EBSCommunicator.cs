@@ -174,7 +174,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         Connect();
                         if (Isconnected) break;
                         LogManager.LogMessage("couldn't connect to EBS server, retrying after 5 sec.", 13);
-                        Thread.Sleep((int)TimeSpan.FromSeconds(5).TotalMilliseconds);
+                        Thread.Sleep(TimeSpan.FromSeconds(5));
                     }
                     TrialCount = 0;
                     if (Isconnected)

@@ -278,7 +278,7 @@ namespace SOLRANEX.HostsCommunicatorEngine
                         if (this.Isconnected)
                             break;
                         LogManager.LogMessage("couldn't connect to mVisa server, retrying after 30 sec.", 3);
-                        Thread.Sleep((int)TimeSpan.FromSeconds(30).TotalMilliseconds);
+                        Thread.Sleep(TimeSpan.FromSeconds(30));
                     }
                     LogManager.LogMessage("connected to mVisa", 3);
                 }
