@@ -160,10 +160,10 @@ namespace Framework.Core
                                 MomoPaySettelmentAfterDeliveryDbHelper.SaveMomoPaySettelmentAfterDelivery(merchantReq);
 
                                 long deliveryAmount = merchantReq.DeliveryAmount - transfer.RefundDeliveryAmount;
-                                BackgroundJob.Enqueue(() => MomoPayShared.TransferDeliveryAmount(merchantReq, (int)host.HostID, deliveryAmount));
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferDeliveryAmount(merchantReq, host.HostID, deliveryAmount));
 
                                 long logisticAmount = merchantReq.LogisticFeesAmount.GetValueOrDefault() - transfer.RefundedLogisticFees;
-                                BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, (int)host.HostID, logisticAmount));
+                                BackgroundJob.Enqueue(() => MomoPayShared.TransferLogisticFees(merchantReq, host.HostID, logisticAmount));
 
                                 var merch = MerchantDBHelper.GetBankCommissionMerchant(host.BankId ?? 0);
                                 if (merch != null )
@@ -171,7 +171,7 @@ namespace Framework.Core
                                     var comMerchantAccount = MomoPayAccountDbHelper.GetMomoPayAccount(merch.MomoPayAccountId ?? 0);
                                     if (comMerchantAccount?.AllowTransferCommissionAmount == true)
                                     {
-                                        BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, (int)host.HostID));
+                                        BackgroundJob.Enqueue(() => MomoPayShared.TransferCommissionAmount(merchantReq, host.HostID));
                                     }
                                 }
                             }
@@ -188,7 +188,7 @@ namespace Framework.Core
 
                             MomoPayRefundTxnDetailsDbHelper.SaveMomoPayRefundTxnDetails(refundTransaction);               
                             response.Success = SuccessEnum.Success;
-                            var callbackList = MomoPayCallBackRequestDBHelper.GetCallBackRequestByMerchantRefId((long)merchant.MerchantRefId, null)
+                            var callbackList = MomoPayCallBackRequestDBHelper.GetCallBackRequestByMerchantRefId(merchant.MerchantRefId, null)
                                 .Where(x => x.CallBackType == (long)CallBackType.InitiateTransferToMerchant || x.CallBackType == (long)CallBackType.MerchantToOVA)
                                 .Where(x => x.CallBackStatus == (int)CallBackStatus.Pending || x.CallBackStatus == (int)CallBackStatus.Exceptioned);
 
